@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// Reach the goal height with random rotation mode on; figures are reported as unstable.
+/// </summary>
+public class ChallengeReachGoalRandomRotation : ChallengeBase
+{
+	private float goalHeight;
+
+	public ChallengeReachGoalRandomRotation(float goal)
+	{
+		goalHeight = goal;
+		// Two lines: the goal text, then the random rotation condition.
+		descriptionText = string.Concat(DNStringManager.GetInstance().GetString("CHALLENGE_REACH_GOAL").Replace("%", PlayState.HeightToScore(goal).ToString()), "\n", DNStringManager.GetInstance().GetString("CHALLENGE_CONDITION_RANDOM_ROTATION"));
+	}
+
+	public override ChallengeResult ReportAction(ChallengeAction action, int data)
+	{
+		if (action == ChallengeAction.goalReached)
+		{
+			return ChallengeResult.completed;
+		}
+		return ChallengeResult.none;
+	}
+
+	public override bool IsUnstableFigures()
+	{
+		return true;
+	}
+
+	public override void OnRun(PlayState play_state)
+	{
+		play_state.SetGoalHeight(goalHeight);
+		play_state.SetRandomRotationMode();
+	}
+}

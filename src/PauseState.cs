@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Pause overlay during a run.
+/// </summary>
+public class PauseState : DNGameState {
+
+    public DNButtonUpDownIcon continueButton;
+    public DNButtonUpDownIcon exitButton;
+
+    public override void Init() {
+        exitButton.SetHandler(new System.Action(OnExitTouch));
+        continueButton.SetHandler(new System.Action(OnContinueTouch));
+    }
+
+    void OnContinueTouch() {
+        RunHideGuiTweens();
+        // The pop waits 0.7 s so the hide tweens can play before the run resumes.
+        AddGameObject(new DNTimer(DNStateManager.GetInstance().PopState, 0.7f, 1));
+    }
+
+    void OnExitTouch() {
+        DNStateManager.GetInstance().PushState<PauseToMainMeneTransitionState>();
+    }
+
+    /// <summary>
+    /// On Android, back resumes the run rather than leaving it.
+    /// </summary>
+    public override void OnAndroidBackTouch() {
+        OnContinueTouch();
+    }
+}
