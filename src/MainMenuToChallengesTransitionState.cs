@@ -1,0 +1,19 @@
+/// <summary>
+/// From the main menu to the challenge list: the game camera scrolls up to the sky, and under the
+/// shade every state above the play state is replaced by the list.
+/// </summary>
+public class MainMenuToChallengesTransitionState : DNGameState
+{
+    public override void Init()
+    {
+        PlayState.GetInstance().ScrollGameCameraUp();
+        ShadeOutState.ShadeIn(this, () =>
+        {
+            while (DNStateManager.GetInstance().GetStatesCount() > 1)
+            {
+                DNStateManager.GetInstance().PopState();
+            }
+            DNStateManager.GetInstance().PushState(States.SELECT_CHALLENGE_STATE);
+        });
+    }
+}
