@@ -304,7 +304,7 @@ public class ARPlayState : DNGameState
             poolToSpawn = badShapes;
         }
         
-        var shape = GameObject.Instantiate(poolToSpawn.AnyOf(), arLayer);
+        var shape = GameObject.Instantiate(DNUtils.AnyOf(poolToSpawn), arLayer);
 
         // The shape stays kinematic so it hangs in place until ARShapeController.Fall releases it.
         shape.GetComponent<Rigidbody>().isKinematic = true;

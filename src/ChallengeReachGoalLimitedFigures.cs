@@ -18,7 +18,7 @@ public class ChallengeReachGoalLimitedFigures : ChallengeBase
 
 	public override ChallengeResult ReportAction(ChallengeAction action, int data)
 	{
-		if (action == ChallengeAction.figureLanded)
+		if (action == ChallengeAction.shapeSleep)
 		{
 			// Counts down per landing; the limit-th landing leaves zero and still passes, the next
 			// one fails.
@@ -28,7 +28,8 @@ public class ChallengeReachGoalLimitedFigures : ChallengeBase
 				return ChallengeResult.failed;
 			}
 		}
-		// A landing that also reports goalReached completes only if it did not already fail above.
+		// PlayState reports a landing's shapeSleep before its goalReached, and nothing after a
+		// failure, so the landing that reaches the goal completes only if it kept within the limit.
 		if (action == ChallengeAction.goalReached)
 		{
 			return ChallengeResult.completed;

@@ -1,0 +1,5 @@
+public enum AchievementActions
+{
+    REPORT_SCORE,
+    UNLOCK_CHARACTER
+}

@@ -1,0 +1,6 @@
+public enum ChallengeResult
+{
+    none,
+    completed,
+    failed
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// normal must stay first: SelectChallengeState.challengeType defaults to it.
+/// </summary>
+public enum ChallengeType
+{
+    normal,
+    special
+}

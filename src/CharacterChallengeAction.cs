@@ -1,0 +1,10 @@
+/// <summary>
+/// Events PlayState reports towards the character unlock conditions.
+/// </summary>
+public enum CharacterChallengeAction
+{
+    startRound,
+    perfectLand,
+    nonPerfectLand,
+    height
+}
