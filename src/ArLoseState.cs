@@ -79,7 +79,7 @@ public class ArLoseState : DNGameState
 
 	/// <summary>
 	/// The video offer is shown only for 5 coins or more; rewardedValue keeps the amount that
-	/// DoubleReward adds later.
+	/// videoCallBack adds later.
 	/// </summary>
 	public void InitData(int score, int coins_made = 15)
     {
@@ -146,7 +146,7 @@ public class ArLoseState : DNGameState
 	/// The coins are added even when this screen is no longer on top; only the button and the
 	/// animation depend on it.
 	/// </summary>
-	void DoubleReward()
+	void videoCallBack()
 	{
 		GameData.GetInstance().AddCoins(rewardedValue);
 		if (DNStateManager.GetInstance().GetTopState() != this)

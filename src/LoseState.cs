@@ -172,7 +172,7 @@ public class LoseState : DNGameState
 	/// <summary>
 	/// The coins are credited even if another state is on top; only the UI update is skipped.
 	/// </summary>
-	void DoubleReward()
+	void videoCallBack()
 	{
 		GameData.GetInstance().AddCoins(rewardedValue);
 		// The button and the coin animation belong to this screen, so they are only touched while
