@@ -84,8 +84,8 @@ public class Host
             ar.gameCamera = game;
             ar.arCamera = SceneObject<Camera>("ARCamera", c =>
             {
-                c.gameObject.AddComponent<VuforiaBehaviour>().enabled = false;
-                c.gameObject.AddComponent<DefaultInitializationErrorHandler>().enabled = false;
+                c.gameObject.AddComponent<VuforiaBehaviour>();
+                c.gameObject.AddComponent<DefaultInitializationErrorHandler>();
                 new GameObject("ARCameraContent").transform.SetParent(c.transform);
             });
             ar.anchorStage = new GameObject("GroundPlaneStage");
