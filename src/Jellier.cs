@@ -10,8 +10,6 @@ public class Jellier : DNGameObject
     private Vector3 startScale;
     private float strength;
     private float time;
-    private float elapsed;
-    private bool dead;
 
     public void Init(SpriteRenderer target, int strength, float time)
     {
@@ -24,22 +22,16 @@ public class Jellier : DNGameObject
     public override void UpdateLogic(float dt)
     {
         base.UpdateLogic(dt);
-        elapsed += dt;
-        if (elapsed >= time)
+        if (liveTime >= time)
         {
             target.localScale = startScale;
-            dead = true;
+            KillObject();
             Destroy(this);
             return;
         }
 
         // Two full wobbles; width and height move in opposite directions so the volume looks kept.
-        float k = strength * (1f - elapsed / time) * Mathf.Sin(elapsed / time * Mathf.PI * 4f);
+        float k = strength * (1f - liveTime / time) * Mathf.Sin(liveTime / time * Mathf.PI * 4f);
         target.localScale = new Vector3(startScale.x * (1f + k), startScale.y * (1f - k), startScale.z);
-    }
-
-    public override bool IsDead()
-    {
-        return dead;
     }
 }
