@@ -224,6 +224,7 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5f;
+        public Color backgroundColor { get; set; }
         public RenderTexture targetTexture { get; set; }
 
         public static Camera[] allCameras
