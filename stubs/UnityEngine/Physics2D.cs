@@ -98,27 +98,24 @@ namespace UnityEngine
                     continue;
                 }
                 Collider2D own = rb.GetComponentInChildren<Collider2D>();
-                if (rb.bodyType == RigidbodyType2D.Kinematic || !all.Contains(own) || own.isTrigger)
+                bool dynamic = rb.bodyType == RigidbodyType2D.Dynamic;
+                if (dynamic)
                 {
-                    if (rb.bodyType == RigidbodyType2D.Dynamic)
-                    {
-                        Fall(rb, dt);
-                    }
-                    rb.transform.position += (Vector3)(rb.velocity * dt);
-                    continue;
+                    rb.velocity += gravity * rb.gravityScale * dt;
+                    rb.angularVelocity = rb.freezeRotation ? 0 : rb.angularVelocity / (1 + dt * rb.angularDrag);
                 }
-                Fall(rb, dt);
-                // Vertical first, so a resting body's friction acts before it could slide.
-                Move(rb, own, all, new Vector2(0, rb.velocity.y * dt), dt);
-                Move(rb, own, all, new Vector2(rb.velocity.x * dt, 0), dt);
+                if (dynamic && all.Contains(own) && !own.isTrigger)
+                {
+                    // Vertical first, so a resting body's friction acts before it could slide.
+                    Move(rb, own, all, new Vector2(0, rb.velocity.y * dt), dt);
+                    Move(rb, own, all, new Vector2(rb.velocity.x * dt, 0), dt);
+                }
+                else
+                {
+                    rb.transform.position += (Vector3)(rb.velocity * dt);
+                }
             }
             FindContacts(all);
-        }
-
-        private static void Fall(Rigidbody2D rb, float dt)
-        {
-            rb.velocity += gravity * rb.gravityScale * dt;
-            rb.angularVelocity = rb.freezeRotation ? 0 : rb.angularVelocity / (1 + dt * rb.angularDrag);
         }
 
         /// <summary>Moves the body and pushes it out of every solid collider it then overlaps.</summary>
@@ -129,7 +126,7 @@ namespace UnityEngine
             {
                 Rigidbody2D ob = Body<Rigidbody2D>(other);
                 Bounds a = Box(own), b = Box(other);
-                // A dynamic body resting on another is left to move out of it itself.
+                // A dynamic body above this one moves out of it itself.
                 if (other.isTrigger || ob == rb || ob != null && ob.bodyType == RigidbodyType2D.Dynamic && b.center.y > a.center.y)
                 {
                     continue;
@@ -216,8 +213,8 @@ namespace UnityEngine
                             now.Add((a, b));
                             if (begins)
                             {
-                                Engine.SendCollision(Target(b), "OnTriggerEnter2D", a);
-                                Engine.SendCollision(Target(a), "OnTriggerEnter2D", b);
+                                Engine.SendCollision(Target<Rigidbody2D>(b), "OnTriggerEnter2D", a);
+                                Engine.SendCollision(Target<Rigidbody2D>(a), "OnTriggerEnter2D", b);
                             }
                         }
                         continue;
@@ -246,8 +243,8 @@ namespace UnityEngine
                     b.touching.AddRange(cb);
                     if (begins)
                     {
-                        Engine.SendCollision(Target(a), "OnCollisionEnter2D", new Collision2D { contacts = ca, collider = b, otherCollider = a });
-                        Engine.SendCollision(Target(b), "OnCollisionEnter2D", new Collision2D { contacts = cb, collider = a, otherCollider = b });
+                        Engine.SendCollision(Target<Rigidbody2D>(a), "OnCollisionEnter2D", new Collision2D { contacts = ca, collider = b, otherCollider = a });
+                        Engine.SendCollision(Target<Rigidbody2D>(b), "OnCollisionEnter2D", new Collision2D { contacts = cb, collider = a, otherCollider = b });
                     }
                 }
             }
@@ -291,11 +288,6 @@ namespace UnityEngine
         {
             T body = Body<T>(c);
             return body != null ? body.gameObject : c.gameObject;
-        }
-
-        private static GameObject Target(Collider2D c)
-        {
-            return Target<Rigidbody2D>(c);
         }
     }
 }
