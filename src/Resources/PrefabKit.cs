@@ -9,9 +9,9 @@ using UnityEngine.UI;
 public static class PrefabKit
 {
     /// <summary>A blank sprite, w by h world units.</summary>
-    public static Sprite Blank(float w, float h)
+    public static UnityEngine.Sprite Blank(float w, float h)
     {
-        return Sprite.Create(new Texture2D((int)w, (int)h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f), 1f);
+        return UnityEngine.Sprite.Create(new Texture2D((int)w, (int)h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f), 1f);
     }
 
     /// <summary>A prefab root carrying the state script, with a Canvas when it has buttons.</summary>
