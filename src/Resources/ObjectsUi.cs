@@ -62,4 +62,18 @@ public static class ObjectsUi
         button.lockIcon = PrefabKit.Sprite(t, "lock", 0, 0, 80, 80);
         return button.gameObject;
     }
+
+    /// <summary>A cell of the 310-wide character grid.</summary>
+    [ResourcePath("prefabs/character_button")]
+    static GameObject Character()
+    {
+        CharacterButton button = new GameObject("character_button").AddComponent<CharacterButton>();
+        Transform t = button.transform;
+        button.back = PrefabKit.Sprite(t, "back", 0, 0, 280, 280);
+        button.icon = PrefabKit.Sprite(t, "icon", 0, 0, 150, 150);
+        button.lockIcon = PrefabKit.Sprite(t, "lock", 90, 90, 60, 60);
+        button.selectRect = PrefabKit.Sprite(t, "select", 0, 0, 290, 290);
+        button.priceLabel = PrefabKit.Label(t, "price", 0, -110);
+        return button.gameObject;
+    }
 }
