@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Builders of the scenery the upgrades add around the tower (PlayState.Spawn*/Show*Upgrade), in
-/// the world layer's units: the pedestal top is near y -450, the water surface near -600.
+/// the world layer's units: the pedestal top is at y -500, the water surface near -600.
 /// </summary>
 public static class ObjectsScenery
 {
