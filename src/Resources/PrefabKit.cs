@@ -9,9 +9,9 @@ using UnityEngine.UI;
 public static class PrefabKit
 {
     /// <summary>A blank sprite, w by h world units.</summary>
-    public static Sprite Blank(float w, float h)
+    public static UnityEngine.Sprite Blank(float w, float h)
     {
-        return Sprite.Create(new Texture2D((int)w, (int)h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f), 1f);
+        return UnityEngine.Sprite.Create(new Texture2D((int)w, (int)h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f), 1f);
     }
 
     /// <summary>A prefab root carrying the state script, with a Canvas when it has buttons.</summary>
@@ -93,6 +93,14 @@ public static class PrefabKit
         {
             round.radius = Mathf.Min(w, h) / 2f;
         }
+        return button;
+    }
+
+    /// <summary>A DNButtonUpDownText whose label is filled from the string table by its id.</summary>
+    public static DNButtonUpDownText TextButton(Transform parent, string name, float x, float y, string textID, float w = 200, float h = 120)
+    {
+        DNButtonUpDownText button = Button<DNButtonUpDownText>(parent, name, x, y, w, h);
+        button.icon.AddComponent<DNLocalizator>().textID = textID;
         return button;
     }
 }
