@@ -95,4 +95,12 @@ public static class PrefabKit
         }
         return button;
     }
+
+    /// <summary>A DNButtonUpDownText whose label is filled from the string table by its id.</summary>
+    public static DNButtonUpDownText TextButton(Transform parent, string name, float x, float y, string textID, float w = 200, float h = 120)
+    {
+        DNButtonUpDownText button = Button<DNButtonUpDownText>(parent, name, x, y, w, h);
+        button.icon.AddComponent<DNLocalizator>().textID = textID;
+        return button;
+    }
 }
