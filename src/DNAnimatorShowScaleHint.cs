@@ -7,7 +7,7 @@ using DG.Tweening;
 /// </summary>
 public class DNAnimatorShowScaleHint : MonoBehaviour
 {
-    public float scaleStartValue = 1f;
+    public float scaleStartValue;
     public float delay;
 
     private Vector3 fullScale;
