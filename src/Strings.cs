@@ -32,6 +32,15 @@ public static class Strings
         { "CHALLENGE_CONDITION_SMALL", "Small shapes" },
         { "CHALLENGE_CONDITION_SUPER_REBOUND", "Super bouncy shapes" },
         { "CHALLENGE_CONDITION_WIND", "Wind" },
+        { "TAP_TO_START", "Tap to start" },
+        { "TAP_TO_RESTART", "Tap to restart" },
+        { "TAP_TO_UPGRADE", "Tap to upgrade" },
+        { "BEST", "Best" },
+        { "YES", "Yes" },
+        { "NO", "No" },
+        { "OK", "OK" },
+        { "PLAY", "Play" },
+        { "FIND_SURFACE", "Point your camera at a flat surface" },
     };
 
     public static Dictionary<string, string> rus = eng;

@@ -49,6 +49,7 @@ public static class PrefabKit
     {
         Text t = Child<Text>(parent, name, x, y);
         t.text = text;
+        t.font = (Font)Resources.Load("fonts/main", typeof(Font));
         t.fontSize = 40;
         return t;
     }

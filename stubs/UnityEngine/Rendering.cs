@@ -204,20 +204,15 @@ namespace UnityEngine
         public int advance { get; set; }
     }
 
+    /// <summary>A blank font: every character is half the font's size wide.</summary>
     public sealed class Font : Object
     {
-        public int fontSize { get { return 0; } }
-
-        /// <summary>A plain estimate: every character is half the size wide.</summary>
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
-        {
-            info = new CharacterInfo { advance = size / 2 };
-            return true;
-        }
+        public int fontSize { get { return 32; } }
 
         public bool GetCharacterInfo(char ch, out CharacterInfo info)
         {
-            return GetCharacterInfo(ch, out info, 32);
+            info = new CharacterInfo { advance = fontSize / 2 };
+            return true;
         }
     }
 
