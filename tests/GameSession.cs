@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The game started through the host, with its own data folder, driven by the host's typed
+/// commands. A script's exception fails the test instead of being only logged.
+/// </summary>
+public sealed class GameSession : IDisposable
+{
+    public readonly string Data;
+    public readonly StringBuilder Log = new StringBuilder();
+    private readonly string[] options;
+    public Host Host { get; private set; }
+
+    public GameSession(params string[] options)
+    {
+        Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        this.options = options;
+        Start();
+    }
+
+    /// <summary>Starts (or restarts) the game on the same data folder.</summary>
+    public void Start()
+    {
+        Debug.throwOnException = true;
+        Debug.output = line => Log.AppendLine(line);
+        Host = new Host(new[] { "--data", Data }.Concat(options).ToArray());
+        Host.Frames(1);
+    }
+
+    /// <summary>Runs host commands, one a line, and returns what they print.</summary>
+    public string Run(params string[] commands)
+    {
+        StringBuilder output = new StringBuilder();
+        foreach (string c in commands)
+        {
+            output.Append(Host.Execute(c));
+        }
+        return output.ToString();
+    }
+
+    /// <summary>Closes the daily reward that opens on a first start.</summary>
+    public GameSession PastDailyReward()
+    {
+        Run("wait 1", "tap buttonOk", "wait 1");
+        return this;
+    }
+
+    public List<string> Stack { get { return Host.States().ConvertAll(t => t.name); } }
+    public string Top { get { return Stack.LastOrDefault(); } }
+    public GameData Saved { get { return GameData.GetInstance(); } }
+
+    public void Dispose()
+    {
+        Debug.output = Console.WriteLine;
+        Debug.throwOnException = false;
+        if (Directory.Exists(Data))
+        {
+            Directory.Delete(Data, true);
+        }
+    }
+}
