@@ -94,7 +94,10 @@ public class Host
             GameObject arLayer = new GameObject("ARLayer");
             arLayer.transform.SetParent(ar.anchorStage.transform);
             ar.pedestal = new GameObject("ARPedestal");
-            ar.pedestal.AddComponent<BoxCollider>().size = new Vector3(0.12f, 0.02f, 0.12f);
+            // A unit cube mesh and box scaled to the slab: ARPlayState hides whatever has no mesh above the plane.
+            ar.pedestal.AddComponent<MeshRenderer>();
+            ar.pedestal.AddComponent<BoxCollider>();
+            ar.pedestal.transform.localScale = new Vector3(0.12f, 0.02f, 0.12f);
             ar.pedestal.transform.SetParent(arLayer.transform);
             ar.greenPlane = new GameObject("GreenPlane");
             ar.greenPlane.AddComponent<MeshRenderer>();

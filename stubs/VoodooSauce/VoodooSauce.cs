@@ -14,7 +14,6 @@ public static class VoodooSauce
 
     private static IPurchaseDelegate purchaseDelegate;
     private static bool completingPurchase;
-    private static bool premium;
 
     public static void RegisterPurchaseDelegate(IPurchaseDelegate d)
     {
@@ -42,15 +41,19 @@ public static class VoodooSauce
         }
     }
 
-    /// <summary>Premium is recorded only while the store is completing a purchase.</summary>
+    /// <summary>Premium is recorded only while the store is completing a purchase, and kept with the install's data.</summary>
     public static void EnablePremium()
     {
-        premium = premium || completingPurchase;
+        if (completingPurchase)
+        {
+            PlayerPrefs.SetInt("premium", 1);
+            PlayerPrefs.Save();
+        }
     }
 
     public static bool IsPremium()
     {
-        return premium;
+        return PlayerPrefs.GetInt("premium") == 1;
     }
 
     public static void RestorePurchases()
@@ -97,11 +100,23 @@ public static class VoodooSauce
         Debug.Log("[VoodooSauce] cross promo hidden");
     }
 
-    /// <summary>The player is treated as in the GDPR area, so the privacy settings can be opened.</summary>
+    /// <summary>The player is treated as in the GDPR area, so the privacy settings can be opened. The answer
+    /// comes on the next frame, as the SDK's comes back from its request after the caller has set up its screen.</summary>
     public static void RequestGdprApplicability(Action<bool> onResult)
     {
         Debug.Log("[VoodooSauce] GDPR applies");
-        onResult(true);
+        new GameObject("GdprRequest").AddComponent<GdprRequest>().onResult = onResult;
+    }
+
+    private class GdprRequest : MonoBehaviour
+    {
+        internal Action<bool> onResult;
+
+        private void Update()
+        {
+            onResult(true);
+            Destroy(gameObject);
+        }
     }
 
     public static void ShowGDPRSettings(Action onClosed)
