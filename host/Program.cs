@@ -35,6 +35,8 @@ public class Host
     public Host(params string[] args)
     {
         Application.persistentDataPath = "data";
+        SystemInfo.deviceModel = "Host";
+        VoodooSauce.cohort = null;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             switch (args[i])
