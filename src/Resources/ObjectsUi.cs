@@ -63,17 +63,17 @@ public static class ObjectsUi
         return button.gameObject;
     }
 
-    /// <summary>A cell of the 310-wide character grid.</summary>
+    /// <summary>A cell of the character grid: rows are 310 apart, the paid rows start 200 below the free ones.</summary>
     [ResourcePath("prefabs/character_button")]
     static GameObject Character()
     {
         CharacterButton button = new GameObject("character_button").AddComponent<CharacterButton>();
         Transform t = button.transform;
-        button.back = PrefabKit.Sprite(t, "back", 0, 0, 280, 280);
+        button.back = PrefabKit.Sprite(t, "back", 0, 0, 200, 200);
         button.icon = PrefabKit.Sprite(t, "icon", 0, 0, 150, 150);
-        button.lockIcon = PrefabKit.Sprite(t, "lock", 90, 90, 60, 60);
-        button.selectRect = PrefabKit.Sprite(t, "select", 0, 0, 290, 290);
-        button.priceLabel = PrefabKit.Label(t, "price", 0, -110);
+        button.lockIcon = PrefabKit.Sprite(t, "lock", 70, 70, 50, 50);
+        button.selectRect = PrefabKit.Sprite(t, "select", 0, 0, 210, 210);
+        button.priceLabel = PrefabKit.Label(t, "price", 0, -70);
         return button.gameObject;
     }
 }
