@@ -49,6 +49,7 @@ public static class PrefabKit
     {
         Text t = Child<Text>(parent, name, x, y);
         t.text = text;
+        t.font = (Font)Resources.Load("fonts/main", typeof(Font));
         t.fontSize = 40;
         return t;
     }
@@ -93,6 +94,14 @@ public static class PrefabKit
         {
             round.radius = Mathf.Min(w, h) / 2f;
         }
+        return button;
+    }
+
+    /// <summary>A DNButtonUpDownText whose label is filled from the string table by its id.</summary>
+    public static DNButtonUpDownText TextButton(Transform parent, string name, float x, float y, string textID, float w = 200, float h = 120)
+    {
+        DNButtonUpDownText button = Button<DNButtonUpDownText>(parent, name, x, y, w, h);
+        button.icon.AddComponent<DNLocalizator>().textID = textID;
         return button;
     }
 }
