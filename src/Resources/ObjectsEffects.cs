@@ -52,8 +52,6 @@ public static class ObjectsEffects
     {
         PerfectEffect effect = new GameObject("perfect_effect").AddComponent<PerfectEffect>();
         effect.label = PrefabKit.Label(effect.transform, "label", 0, 45);
-        // PlayState measures the label with its font's glyphs.
-        effect.label.font = new Font();
         effect.counterLabel = PrefabKit.Label(effect.transform, "counter", 0, -45);
         return effect.gameObject;
     }
