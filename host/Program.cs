@@ -95,6 +95,7 @@ public class Host
             arLayer.transform.SetParent(ar.anchorStage.transform);
             ar.pedestal = new GameObject("ARPedestal");
             ar.pedestal.AddComponent<BoxCollider>().size = new Vector3(0.12f, 0.02f, 0.12f);
+            ar.pedestal.AddComponent<MeshRenderer>();
             ar.pedestal.transform.SetParent(arLayer.transform);
             ar.greenPlane = new GameObject("GreenPlane");
             ar.greenPlane.AddComponent<MeshRenderer>();
