@@ -17,6 +17,6 @@ public class UpgradeBoat1 : IUpgrade
 
     public void OnChangeNightMode(bool night)
     {
-
+        PlayState.GetInstance().UpdateBoat1();
     }
 }

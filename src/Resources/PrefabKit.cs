@@ -54,6 +54,13 @@ public static class PrefabKit
         return t;
     }
 
+    /// <summary>A text or sprite that the night mode switch repaints (NightModePainter): grey by day, white at night.</summary>
+    public static T Painted<T>(T c) where T : Component
+    {
+        c.gameObject.AddComponent<NightModePainter>();
+        return c;
+    }
+
     /// <summary>A localised text: DNLocalizator fills it from the string table by its id.</summary>
     public static Text Localised(Transform parent, string name, float x, float y, string textID)
     {

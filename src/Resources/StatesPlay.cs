@@ -32,9 +32,9 @@ public static class StatesPlay
         play.particlesLayer = Child(t, "particlesLayer").transform;
         play.resultFlag = Sprite(t, "resultFlag", -440, 0, 60, 60);
         play.resultFlagExtended = Sprite(play.resultFlag.transform, "resultFlagExtended", 440, 0, 1000, 6);
-        play.scoreLabel = Label(t, "scoreLabel", 0, 0);
+        play.scoreLabel = Painted(Label(t, "scoreLabel", 0, 0));
         play.nextFigureFrame = Sprite(t, "nextFigureFrame", -400, 700, 140, 140);
-        play.coinsText = Label(t, "coinsText", 420, 830);
+        play.coinsText = Painted(Label(t, "coinsText", 420, 830));
         play.buttonPause = Button<DNButtonUpDownColoredSprite>(t, "buttonPause", -420, 830, 100, 100);
         play.buttonBoosters = Button<DNButtonUpDownIcon>(t, "buttonBoosters", 400, -760, 140, 140);
         play.pedestals = Sprites(3, 300, 400);
