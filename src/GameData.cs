@@ -23,7 +23,8 @@ public class GameData
 
     /// <summary>
     /// Unlock condition of free character id (from 1): the counted action, its goal and the text,
-    /// where % stands for the goal. perfectLand counts landings in a row, height the best score.
+    /// where % stands for the goal. perfectLand counts landings in a row within a round, height the
+    /// best score.
     /// </summary>
     static readonly (CharacterChallengeAction action, int goal, string text)[] characterChallenges = {
         (CharacterChallengeAction.startRound, 10, "Play % rounds"),
@@ -442,6 +443,7 @@ public class GameData
         {
             case CharacterChallengeAction.startRound:
                 roundsStarted++;
+                perfectsInRow = 0;
                 break;
             case CharacterChallengeAction.perfectLand:
                 perfectsInRow++;
