@@ -132,10 +132,12 @@ public class RunTests
             Assert.Equal("ContinueForAdsState", game.Top);
             game.Run("tap window", "wait 3");
             Assert.Equal("PlayState", game.Top);
+            Assert.Contains("rewarded video watched for continueforadsstate(Clone)", game.Log.ToString());
             Assert.True(Score(game) > score);
-            Assert.Contains("Resurrect touch", game.Log.ToString());
+            score = Score(game);
             game.Run(Drop, "wait 3");
             Assert.Equal("PlayState", game.Top);
+            Assert.True(Score(game) > score);
         }
     }
 
