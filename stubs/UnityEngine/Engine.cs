@@ -17,15 +17,14 @@ namespace UnityEngine
         private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
         private static float fixedAccumulator;
 
-        /// <summary>Forgets every scene object, so a new scene can be built (tests do this).</summary>
+        /// <summary>Unloads the scene (its scripts get OnDestroy), so a new one can be built (tests do this).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in scene)
+            foreach (GameObject go in scene.ToArray())
             {
-                go.destroyed = true;
-                foreach (Component c in go.components)
+                if (!go.destroyed && go.transform.parent == null)
                 {
-                    c.destroyed = true;
+                    DestroyTree(go);
                 }
             }
             scene.Clear();
