@@ -1,5 +1,6 @@
 using Xunit;
 
+/// <summary>Job 1 (start to the main menu) and the state stack's input dispatch.</summary>
 public class StartTests
 {
     [Fact]
@@ -11,6 +12,34 @@ public class StartTests
             game.PastDailyReward();
             Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
             Assert.Contains("tapToStartLabel \"Tap to start\"", game.Run("screen"));
+        }
+    }
+
+    [Fact]
+    public void TapsAndTheBackKeyReachOnlyTheTopStateAndAButtonFiresOnlyWhenReleasedOnIt()
+    {
+        using (GameSession game = new GameSession().PastDailyReward())
+        {
+            game.Saved.OnEndGame(0);
+            game.Saved.SetUpgradesPurchased(1);
+            game.Start();
+            game.Run("wait 1");
+
+            // Pressed on the characters button and released away from it: nothing opens.
+            game.Run("drag 270 -260 270 300", "wait 2");
+            Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
+
+            // With the options on top, a tap where the challenges button lies only closes them.
+            game.Run("tap buttonOptions", "wait 1");
+            Assert.Equal("OptionsState", game.Top);
+            game.Run("tap 0 -680", "wait 2");
+            Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
+
+            // Back closes the top screen only; on the menu itself it asks to quit.
+            game.Run("tap buttonOptions", "wait 1", "back", "wait 2");
+            Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
+            game.Run("back", "wait 1");
+            Assert.Equal("QuitState", game.Top);
         }
     }
 }
