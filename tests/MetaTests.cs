@@ -166,13 +166,13 @@ public class MetaTests
     }
 
     [Fact]
-    public void LimitedFiguresChallengeFailsOnTheLandingPastItsLimit()
+    public void ChallengesFailOnTheirConditionWithoutStarsOrMark()
     {
         using (GameSession game = Menu())
         {
+            // Limited figures: as if its ten shapes had landed already, the next landing fails it.
             game.Run("tap buttonChallenges", "wait 2");
             game.Run(Tap(Challenge(game, 8)), "wait 1", "tap buttonPlay", "wait 3");
-            // As if its ten shapes had landed already.
             for (int i = 0; i < 10; i++)
             {
                 PlayState.GetInstance().ReportChallengeAction(ChallengeAction.shapeSleep);
@@ -182,6 +182,16 @@ public class MetaTests
             Assert.Contains("fail challenge 7", game.Log.ToString());
             Assert.Equal("SelectChallengeState", game.Top);
             Assert.False(game.Saved.IsChallengeCompleted(7, Normal));
+            Assert.Equal(coins, game.Saved.GetCoins());
+
+            // Perfect landings: the goal reached with too few perfect landings fails it.
+            game.Run(Tap(Challenge(game, 6)), "wait 1", "tap buttonPlay", "wait 3");
+            PlayState.GetInstance().ReportChallengeAction(ChallengeAction.perfectLanding);
+            PlayState.GetInstance().ReportChallengeAction(ChallengeAction.goalReached);
+            game.Run("wait 5");
+            Assert.Contains("fail challenge 5", game.Log.ToString());
+            Assert.Equal("SelectChallengeState", game.Top);
+            Assert.False(game.Saved.IsChallengeCompleted(5, Normal));
             Assert.Equal(coins, game.Saved.GetCoins());
         }
     }
