@@ -78,10 +78,6 @@ namespace UnityEngine
         {
             return (T)Instantiate((Object)original, position, rotation);
         }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
     }
 
     public enum SendMessageOptions
@@ -119,8 +115,6 @@ namespace UnityEngine
         {
             get { return activeSelf && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy); }
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         internal void AttachComponent(Component c)
         {
