@@ -28,8 +28,7 @@ public class ChallengeReachGoalLimitedFigures : ChallengeBase
 				return ChallengeResult.failed;
 			}
 		}
-		// PlayState reports a landing's shapeSleep before its goalReached, and nothing after a
-		// failure, so the landing that reaches the goal completes only if it kept within the limit.
+		// A landing that also reports goalReached completes only if it did not already fail above.
 		if (action == ChallengeAction.goalReached)
 		{
 			return ChallengeResult.completed;
