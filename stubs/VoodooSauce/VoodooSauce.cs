@@ -14,6 +14,7 @@ public static class VoodooSauce
 
     private static IPurchaseDelegate purchaseDelegate;
     private static bool completingPurchase;
+    private static string premiumInstall;
 
     public static void RegisterPurchaseDelegate(IPurchaseDelegate d)
     {
@@ -41,19 +42,21 @@ public static class VoodooSauce
         }
     }
 
-    /// <summary>Premium is recorded only while the store is completing a purchase, and kept with the install's data.</summary>
+    /// <summary>
+    /// Premium is recorded only while the store is completing a purchase, for the install (data
+    /// folder) it was bought on, and only in memory: nothing saved can turn it on.
+    /// </summary>
     public static void EnablePremium()
     {
         if (completingPurchase)
         {
-            PlayerPrefs.SetInt("premium", 1);
-            PlayerPrefs.Save();
+            premiumInstall = Application.persistentDataPath;
         }
     }
 
     public static bool IsPremium()
     {
-        return PlayerPrefs.GetInt("premium") == 1;
+        return premiumInstall == Application.persistentDataPath;
     }
 
     public static void RestorePurchases()
