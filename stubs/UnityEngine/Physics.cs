@@ -33,19 +33,7 @@ namespace UnityEngine
     {
         public Vector3 size { get; set; } = Vector3.one;
 
-        /// <summary>World-space axis-aligned bounds of the box's eight corners.</summary>
-        public override Bounds bounds
-        {
-            get
-            {
-                Bounds b = new Bounds(transform.TransformPoint(size * -0.5f), Vector3.zero);
-                for (int i = 1; i < 8; i++)
-                {
-                    b.Encapsulate(transform.TransformPoint(Vector3.Scale(size * 0.5f, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
-                }
-                return b;
-            }
-        }
+        public override Bounds bounds { get { return transform.WorldBounds(size); } }
     }
 
     public class Physics

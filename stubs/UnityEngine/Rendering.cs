@@ -155,20 +155,7 @@ namespace UnityEngine
         /// <summary>The size of what is drawn, centred on the object, before its transform.</summary>
         internal virtual Vector3 LocalSize { get { return Vector3.one; } }
 
-        public Bounds bounds
-        {
-            get
-            {
-                Vector3 half = LocalSize * 0.5f;
-                Bounds b = new Bounds(transform.TransformPoint(-half), Vector3.zero);
-                for (int i = 1; i < 8; i++)
-                {
-                    Vector3 corner = new Vector3((i & 1) != 0 ? half.x : -half.x, (i & 2) != 0 ? half.y : -half.y, (i & 4) != 0 ? half.z : -half.z);
-                    b.Encapsulate(transform.TransformPoint(corner));
-                }
-                return b;
-            }
-        }
+        public Bounds bounds { get { return transform.WorldBounds(LocalSize); } }
     }
 
     public sealed class SpriteRenderer : Renderer

@@ -122,6 +122,18 @@ namespace UnityEngine
             return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
         }
 
+        /// <summary>World-space axis-aligned bounds of a box of this size centred on the object.</summary>
+        internal Bounds WorldBounds(Vector3 size)
+        {
+            Vector3 half = size * 0.5f;
+            Bounds b = new Bounds(TransformPoint(-half), Vector3.zero);
+            for (int i = 1; i < 8; i++)
+            {
+                b.Encapsulate(TransformPoint(new Vector3((i & 1) != 0 ? half.x : -half.x, (i & 2) != 0 ? half.y : -half.y, (i & 4) != 0 ? half.z : -half.z)));
+            }
+            return b;
+        }
+
         public Vector3 TransformDirection(Vector3 d)
         {
             return rotation * d;
