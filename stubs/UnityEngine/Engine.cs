@@ -39,7 +39,6 @@ namespace UnityEngine
         public static void Frame(float dt)
         {
             Time.BeginFrame(dt);
-            Input.BeginFrame();
             RunStarts();
             fixedAccumulator += dt * Time.timeScale;
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f && Time.fixedDeltaTime > 0)
@@ -58,7 +57,9 @@ namespace UnityEngine
                 Time.inFixedStep = false;
             }
             RunStarts();
-            foreach (MonoBehaviour mb in LiveBehaviours())
+            // Scripts made during Update have not started, so one list serves Update and LateUpdate.
+            List<MonoBehaviour> live = LiveBehaviours();
+            foreach (MonoBehaviour mb in live)
             {
                 if (mb.started && mb.isActiveAndEnabled)
                 {
@@ -66,7 +67,7 @@ namespace UnityEngine
                 }
             }
             RunCoroutines();
-            foreach (MonoBehaviour mb in LiveBehaviours())
+            foreach (MonoBehaviour mb in live)
             {
                 if (mb.started && mb.isActiveAndEnabled)
                 {
@@ -80,16 +81,9 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationFocus to every active script, as the engine does when the app regains or loses focus.</summary>
         public static void SetFocus(bool focused)
         {
-            foreach (MonoBehaviour mb in LiveBehaviours())
+            foreach (GameObject go in SceneObjects())
             {
-                if (mb.isActiveAndEnabled)
-                {
-                    MethodInfo m = FindMagic(mb.GetType(), "OnApplicationFocus", typeof(bool));
-                    if (m != null)
-                    {
-                        m.Invoke(mb, new object[] { focused });
-                    }
-                }
+                Send(go, "OnApplicationFocus", focused);
             }
         }
 
@@ -196,7 +190,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendCollision(GameObject go, string name, object arg)
+        /// <summary>Calls a message that takes one argument on the object's active scripts.</summary>
+        internal static void Send(GameObject go, string name, object arg)
         {
             foreach (Component c in go.components.ToArray())
             {

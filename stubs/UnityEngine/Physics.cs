@@ -80,8 +80,8 @@ namespace UnityEngine
                         {
                             Vector3 point = new Vector3((lo.x + hi.x) / 2, up ? b.max.y : b.min.y, (lo.z + hi.z) / 2);
                             ContactPoint[] contacts = { new ContactPoint { point = point } };
-                            Engine.SendCollision(rb.gameObject, "OnCollisionEnter", new Collision { contacts = contacts, gameObject = Physics2D.Target<Rigidbody>(other) });
-                            Engine.SendCollision(Physics2D.Target<Rigidbody>(other), "OnCollisionEnter", new Collision { contacts = contacts, gameObject = rb.gameObject });
+                            Engine.Send(rb.gameObject, "OnCollisionEnter", new Collision { contacts = contacts, gameObject = Physics2D.Target<Rigidbody>(other) });
+                            Engine.Send(Physics2D.Target<Rigidbody>(other), "OnCollisionEnter", new Collision { contacts = contacts, gameObject = rb.gameObject });
                         }
                     }
                 }

@@ -90,7 +90,7 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            List<Collider2D> all = Engine.FindAll<Collider2D>().FindAll(c => c.isActiveAndEnabled && (Body<Rigidbody2D>(c) == null || Body<Rigidbody2D>(c).simulated));
+            List<Collider2D> all = Engine.FindAll<Collider2D>().FindAll(c => c.isActiveAndEnabled && (Body<Rigidbody2D>(c)?.simulated ?? true));
             foreach (Rigidbody2D rb in Engine.FindAll<Rigidbody2D>())
             {
                 if (!rb.simulated || rb.bodyType == RigidbodyType2D.Static || !rb.gameObject.activeInHierarchy)
@@ -186,10 +186,13 @@ namespace UnityEngine
             {
                 c.touching.Clear();
             }
+            // Nothing moves while contacts are found, so each collider's body and box are looked up once.
+            Rigidbody2D[] bodies = all.ConvertAll(Body<Rigidbody2D>).ToArray();
+            Bounds[] boxes = all.ConvertAll(Box).ToArray();
             for (int i = 0; i < all.Count; i++)
             {
                 Collider2D a = all[i];
-                Rigidbody2D ra = Body<Rigidbody2D>(a);
+                Rigidbody2D ra = bodies[i];
                 if (ra == null || ra.bodyType != RigidbodyType2D.Dynamic)
                 {
                     continue;
@@ -197,12 +200,12 @@ namespace UnityEngine
                 for (int j = 0; j < all.Count; j++)
                 {
                     Collider2D b = all[j];
-                    Rigidbody2D rb = Body<Rigidbody2D>(b);
+                    Rigidbody2D rb = bodies[j];
                     if (rb == ra || rb != null && rb.bodyType == RigidbodyType2D.Dynamic && j < i)
                     {
                         continue;
                     }
-                    Bounds ba = Box(a), bb = Box(b);
+                    Bounds ba = boxes[i], bb = boxes[j];
                     float ox = Math.Min(ba.max.x, bb.max.x) - Math.Max(ba.min.x, bb.min.x);
                     float oy = Math.Min(ba.max.y, bb.max.y) - Math.Max(ba.min.y, bb.min.y);
                     bool begins = !pairs.Contains((a, b));
@@ -213,8 +216,8 @@ namespace UnityEngine
                             now.Add((a, b));
                             if (begins)
                             {
-                                Engine.SendCollision(Target<Rigidbody2D>(b), "OnTriggerEnter2D", a);
-                                Engine.SendCollision(Target<Rigidbody2D>(a), "OnTriggerEnter2D", b);
+                                Engine.Send(Target<Rigidbody2D>(b), "OnTriggerEnter2D", a);
+                                Engine.Send(Target<Rigidbody2D>(a), "OnTriggerEnter2D", b);
                             }
                         }
                         continue;
@@ -243,8 +246,8 @@ namespace UnityEngine
                     b.touching.AddRange(cb);
                     if (begins)
                     {
-                        Engine.SendCollision(Target<Rigidbody2D>(a), "OnCollisionEnter2D", new Collision2D { contacts = ca, collider = b, otherCollider = a });
-                        Engine.SendCollision(Target<Rigidbody2D>(b), "OnCollisionEnter2D", new Collision2D { contacts = cb, collider = a, otherCollider = b });
+                        Engine.Send(Target<Rigidbody2D>(a), "OnCollisionEnter2D", new Collision2D { contacts = ca, collider = b, otherCollider = a });
+                        Engine.Send(Target<Rigidbody2D>(b), "OnCollisionEnter2D", new Collision2D { contacts = cb, collider = a, otherCollider = b });
                     }
                 }
             }

@@ -112,10 +112,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void BeginFrame()
-        {
-        }
-
         internal static void EndFrame()
         {
             wasHeld = held;
