@@ -417,7 +417,7 @@ public class GameData
             if (!IsCharacterUnlocked(id, false) && GetCharacterChallengeValue(id) >= characterChallenges[id - 1].goal)
             {
                 UnlockNewCharacter(id, false);
-                (DNStateManager.GetInstance().PushState("prefabs/states/characterunlockstate") as CharacterUnlockedState).SetNumber(id);
+                (DNStateManager.GetInstance().PushState(States.CHARACTER_UNLOCK_STATE) as CharacterUnlockedState).SetNumber(id);
                 return true;
             }
         }
@@ -560,7 +560,7 @@ public class GameData
     {
         if (DateTime.Now >= nextDailyRewardTime)
         {
-            (DNStateManager.GetInstance().PushState("prefabs/states/dailyrewardstate") as DailyRewardState).SetNumber(dailyRewardDay);
+            (DNStateManager.GetInstance().PushState(States.DAILY_REWARD_STATE) as DailyRewardState).SetNumber(dailyRewardDay);
         }
     }
 

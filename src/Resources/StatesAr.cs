@@ -7,7 +7,7 @@ using static PrefabKit;
 /// </summary>
 public static class StatesAr
 {
-    [ResourcePath("prefabs/states/findsurfacestate")]
+    [ResourcePath(States.FIND_SURFACE_STATE)]
     static GameObject FindSurface()
     {
         ArFindSurfaceState find = State<ArFindSurfaceState>("findsurfacestate");
@@ -19,7 +19,7 @@ public static class StatesAr
         return find.gameObject;
     }
 
-    [ResourcePath("prefabs/states/ar_playstate")]
+    [ResourcePath(States.AR_PLAY_STATE)]
     static GameObject ArPlay()
     {
         ARPlayState play = State<ARPlayState>("ar_playstate");
@@ -35,7 +35,7 @@ public static class StatesAr
         return play.gameObject;
     }
 
-    [ResourcePath("prefabs/states/ar_losestate")]
+    [ResourcePath(States.AR_LOSE_STATE)]
     static GameObject ArLose()
     {
         ArLoseState lose = State<ArLoseState>("ar_losestate");

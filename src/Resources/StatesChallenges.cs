@@ -14,7 +14,7 @@ public static class StatesChallenges
         return mesh;
     }
 
-    [ResourcePath("prefabs/states/selectchallengestate")]
+    [ResourcePath(States.SELECT_CHALLENGE_STATE)]
     static GameObject SelectChallenge()
     {
         SelectChallengeState list = State<SelectChallengeState>("selectchallengestate");
@@ -43,7 +43,7 @@ public static class StatesChallenges
         return list.gameObject;
     }
 
-    [ResourcePath("prefabs/states/challengedescriptionstate")]
+    [ResourcePath(States.CHALLENGE_DESCRIPTION_STATE)]
     static GameObject ChallengeDescription()
     {
         ChallengeDescriptionState description = State<ChallengeDescriptionState>("challengedescriptionstate");

@@ -7,7 +7,7 @@ using static PrefabKit;
 /// </summary>
 public static class StatesCharacters
 {
-    [ResourcePath("prefabs/states/selectcharacterstate")]
+    [ResourcePath(States.SELECT_CHARACTER_STATE)]
     static GameObject SelectCharacter()
     {
         SelectCharacterState list = State<SelectCharacterState>("selectcharacterstate");
@@ -23,7 +23,7 @@ public static class StatesCharacters
         return list.gameObject;
     }
 
-    [ResourcePath("prefabs/states/characterdescriptionstate")]
+    [ResourcePath(States.CHARACTER_DESCRIPTION_STATE)]
     static GameObject CharacterDescription()
     {
         CharacterDescriptionState description = State<CharacterDescriptionState>("characterdescriptionstate");
@@ -36,7 +36,7 @@ public static class StatesCharacters
         return description.gameObject;
     }
 
-    [ResourcePath("prefabs/states/characterunlockstate")]
+    [ResourcePath(States.CHARACTER_UNLOCK_STATE)]
     static GameObject CharacterUnlocked()
     {
         CharacterUnlockedState unlocked = State<CharacterUnlockedState>("characterunlockstate");

@@ -19,7 +19,7 @@ public static class StatesMenu
         return button;
     }
 
-    [ResourcePath("prefabs/states/mainmenustate")]
+    [ResourcePath(States.MAIN_MENU_STATE)]
     static GameObject MainMenu()
     {
         MainMenuState menu = State<MainMenuState>("mainmenustate");
@@ -44,7 +44,7 @@ public static class StatesMenu
     }
 
     /// <summary>A column over the menu's options button; a tap beside the buttons closes it.</summary>
-    [ResourcePath("prefabs/states/optionsstate")]
+    [ResourcePath(States.OPTIONS_STATE)]
     static GameObject Options()
     {
         OptionsState options = State<OptionsState>("optionsstate");
@@ -58,7 +58,7 @@ public static class StatesMenu
         return options.gameObject;
     }
 
-    [ResourcePath("prefabs/states/quitstate")]
+    [ResourcePath(States.QUIT_STATE)]
     static GameObject Quit()
     {
         QuitState quit = State<QuitState>("quitstate");
@@ -70,7 +70,7 @@ public static class StatesMenu
     }
 
     /// <summary>The upgrade button over the menu's own; the state moves it and the text to x = -270 and bobs the arrow at y = -95.</summary>
-    [ResourcePath("prefabs/states/forcedbuyfirstupgradestate")]
+    [ResourcePath(States.FORCED_BUY_FIRST_UPGRADE_STATE)]
     static GameObject ForcedBuyFirstUpgrade()
     {
         ForcedBuyFirstUpgradeState forced = State<ForcedBuyFirstUpgradeState>("forcedbuyfirstupgradestate");
@@ -81,7 +81,7 @@ public static class StatesMenu
         return forced.gameObject;
     }
 
-    [ResourcePath("prefabs/states/cheatstate")]
+    [ResourcePath(States.CHEAT_STATE)]
     static GameObject Cheat()
     {
         CheatState cheat = State<CheatState>("cheatstate");

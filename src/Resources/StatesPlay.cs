@@ -18,7 +18,7 @@ public static class StatesPlay
         return sprites;
     }
 
-    [ResourcePath("prefabs/states/playstate")]
+    [ResourcePath(States.PLAY_STATE)]
     static GameObject Play()
     {
         PlayState play = State<PlayState>("playstate");
@@ -58,7 +58,7 @@ public static class StatesPlay
         return play.gameObject;
     }
 
-    [ResourcePath("prefabs/states/tutorialanimationstate")]
+    [ResourcePath(States.TUTORIAL_ANIMATION_STATE)]
     static GameObject Tutorial()
     {
         TutorialAnimationState tutorial = State<TutorialAnimationState>("tutorialanimationstate", false);
@@ -70,7 +70,7 @@ public static class StatesPlay
     }
 
     /// <summary>The panel is the modal: a tap outside it declines the continue.</summary>
-    [ResourcePath("prefabs/states/continueforadsstate")]
+    [ResourcePath(States.CONTINUE_FOR_ADS_STATE)]
     static GameObject ContinueForAds()
     {
         ContinueForAdsState offer = State<ContinueForAdsState>("continueforadsstate");
@@ -82,7 +82,7 @@ public static class StatesPlay
         return offer.gameObject;
     }
 
-    [ResourcePath("prefabs/states/losestate")]
+    [ResourcePath(States.LOSE_STATE)]
     static GameObject Lose()
     {
         LoseState lose = State<LoseState>("losestate");
@@ -102,7 +102,7 @@ public static class StatesPlay
         return lose.gameObject;
     }
 
-    [ResourcePath("prefabs/states/pausestate")]
+    [ResourcePath(States.PAUSE_STATE)]
     static GameObject Pause()
     {
         PauseState pause = State<PauseState>("pausestate");
@@ -112,7 +112,7 @@ public static class StatesPlay
     }
 
     /// <summary>A row over the boosters button; each count sits on its button's corner.</summary>
-    [ResourcePath("prefabs/states/boostersstate")]
+    [ResourcePath(States.BOOSTERS_STATE)]
     static GameObject Boosters()
     {
         BoostersState boosters = State<BoostersState>("boostersstate");
@@ -127,7 +127,7 @@ public static class StatesPlay
         return boosters.gameObject;
     }
 
-    [ResourcePath("prefabs/states/taptocontinuestate")]
+    [ResourcePath(States.TAP_TO_CONTINUE_STATE)]
     static GameObject TapToContinue()
     {
         return State<TapToContinueState>("taptocontinuestate", false).gameObject;

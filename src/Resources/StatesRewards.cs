@@ -7,7 +7,7 @@ using static PrefabKit;
 /// </summary>
 public static class StatesRewards
 {
-    [ResourcePath("prefabs/states/dailyrewardstate")]
+    [ResourcePath(States.DAILY_REWARD_STATE)]
     static GameObject DailyReward()
     {
         DailyRewardState reward = State<DailyRewardState>("dailyrewardstate");
@@ -27,7 +27,7 @@ public static class StatesRewards
         return reward.gameObject;
     }
 
-    [ResourcePath("prefabs/states/dailychallengerewardstate")]
+    [ResourcePath(States.DAILY_CHALLENGE_REWARD_STATE)]
     static GameObject DailyChallengeReward()
     {
         DailyChallengeRewardState reward = State<DailyChallengeRewardState>("dailychallengerewardstate");
@@ -43,7 +43,7 @@ public static class StatesRewards
         return reward.gameObject;
     }
 
-    [ResourcePath("prefabs/states/giftstate")]
+    [ResourcePath(States.GIFT_STATE)]
     static GameObject Gift()
     {
         return State<GiftState>("giftstate", false).gameObject;

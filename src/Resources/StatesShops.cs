@@ -8,7 +8,7 @@ using static PrefabKit;
 /// </summary>
 public static class StatesShops
 {
-    [ResourcePath("prefabs/states/boostersshopstate")]
+    [ResourcePath(States.BOOSTERS_SHOP_STATE)]
     static GameObject BoostersShop()
     {
         BoostersShopState shop = State<BoostersShopState>("boostersshopstate");
@@ -33,7 +33,7 @@ public static class StatesShops
         return price;
     }
 
-    [ResourcePath("prefabs/states/coinsshopstate")]
+    [ResourcePath(States.COINS_SHOP_STATE)]
     static GameObject CoinsShop()
     {
         CoinsShopState shop = State<CoinsShopState>("coinsshopstate");
