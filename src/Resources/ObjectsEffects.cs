@@ -7,14 +7,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class ObjectsEffects
 {
-    /// <summary>A root object drawn by one blank sprite of w by h.</summary>
-    public static SpriteRenderer Picture(float w, float h)
-    {
-        SpriteRenderer sr = new GameObject("prefab").AddComponent<SpriteRenderer>();
-        sr.sprite = PrefabKit.Blank(w, h);
-        return sr;
-    }
-
     [ResourcePath("prefabs/empty_object")]
     static GameObject EmptyObject()
     {
@@ -24,19 +16,19 @@ public static class ObjectsEffects
     [ResourcePath("prefabs/sprites/aim")]
     static GameObject Aim()
     {
-        return Picture(100, 400).gameObject;
+        return PrefabKit.Picture(100, 400).gameObject;
     }
 
     [ResourcePath("prefabs/spark")]
     static GameObject Spark()
     {
-        return Picture(40, 8).gameObject;
+        return PrefabKit.Picture(40, 8).gameObject;
     }
 
     [ResourcePath("prefabs/win_paper")]
     static GameObject WinPaper()
     {
-        return Picture(30, 20).gameObject;
+        return PrefabKit.Picture(30, 20).gameObject;
     }
 
     [ResourcePath("prefabs/coins_effect")]
@@ -67,19 +59,19 @@ public static class ObjectsEffects
     [ResourcePath("prefabs/win_challenge_effect")]
     static GameObject WinChallengeEffect()
     {
-        return Picture(1000, 200).gameObject;
+        return PrefabKit.Picture(1000, 200).gameObject;
     }
 
     [ResourcePath("prefabs/fail_challenge_effect")]
     static GameObject FailChallengeEffect()
     {
-        return Picture(1000, 200).gameObject;
+        return PrefabKit.Picture(1000, 200).gameObject;
     }
 
     [ResourcePath("prefabs/water_splash")]
     static GameObject WaterSplash()
     {
-        SpriteRenderer pic = Picture(100, 100);
+        SpriteRenderer pic = PrefabKit.Picture(100, 100);
         pic.gameObject.AddComponent<SplashController>().waterPic = pic;
         return pic.gameObject;
     }
@@ -105,7 +97,7 @@ public static class ObjectsEffects
     [ResourcePath("prefabs/best_score_plane")]
     static GameObject BestScorePlane()
     {
-        SpriteRenderer plane = Picture(300, 80);
+        SpriteRenderer plane = PrefabKit.Picture(300, 80);
         plane.gameObject.AddComponent<BestScorePlaneController>().text = PrefabKit.Label(plane.transform, "text", -200, 0);
         return plane.gameObject;
     }

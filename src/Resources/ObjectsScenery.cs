@@ -9,7 +9,7 @@ public static class ObjectsScenery
     /// <summary>A flip-book picture: a SpriteRenderer and a DNFrameAnimation of count blank frames.</summary>
     static DNFrameAnimation Animated(float w, float h, int count)
     {
-        SpriteRenderer pic = ObjectsEffects.Picture(w, h);
+        SpriteRenderer pic = PrefabKit.Picture(w, h);
         DNFrameAnimation animation = pic.gameObject.AddComponent<DNFrameAnimation>();
         animation.frames = new Sprite[count];
         for (int i = 0; i < count; i++)
@@ -151,54 +151,54 @@ public static class ObjectsScenery
     [ResourcePath("prefabs/boat_1")]
     static GameObject Boat()
     {
-        return ObjectsEffects.Picture(250, 120).gameObject;
+        return PrefabKit.Picture(250, 120).gameObject;
     }
 
     [ResourcePath("prefabs/space_station")]
     static GameObject SpaceStation()
     {
-        return ObjectsEffects.Picture(300, 200).gameObject;
+        return PrefabKit.Picture(300, 200).gameObject;
     }
 
     [ResourcePath("prefabs/moon")]
     static GameObject Moon()
     {
-        return ObjectsEffects.Picture(250, 250).gameObject;
+        return PrefabKit.Picture(250, 250).gameObject;
     }
 
     [ResourcePath("prefabs/saturn")]
     static GameObject Saturn()
     {
-        return ObjectsEffects.Picture(350, 200).gameObject;
+        return PrefabKit.Picture(350, 200).gameObject;
     }
 
     [ResourcePath("prefabs/aerostat")]
     static GameObject Aerostat()
     {
-        return ObjectsEffects.Picture(150, 220).gameObject.AddComponent<AerostatController>().gameObject;
+        return PrefabKit.Picture(150, 220).gameObject.AddComponent<AerostatController>().gameObject;
     }
 
     [ResourcePath("prefabs/fish")]
     static GameObject Fish()
     {
-        return ObjectsEffects.Picture(60, 30).gameObject.AddComponent<FishController>().gameObject;
+        return PrefabKit.Picture(60, 30).gameObject.AddComponent<FishController>().gameObject;
     }
 
     [ResourcePath("prefabs/shark")]
     static GameObject Shark()
     {
-        return ObjectsEffects.Picture(220, 90).gameObject.AddComponent<SharkController>().gameObject;
+        return PrefabKit.Picture(220, 90).gameObject.AddComponent<SharkController>().gameObject;
     }
 
     [ResourcePath("prefabs/fog")]
     static GameObject Fog()
     {
-        return ObjectsEffects.Picture(1200, 400).gameObject;
+        return PrefabKit.Picture(1200, 400).gameObject;
     }
 
     [ResourcePath("prefabs/lighthouse_1")]
     static GameObject Lighthouse()
     {
-        return ObjectsEffects.Picture(120, 260).gameObject;
+        return PrefabKit.Picture(120, 260).gameObject;
     }
 }

@@ -26,19 +26,19 @@ public static class ObjectsUi
     [ResourcePath("prefabs/white")]
     static GameObject White()
     {
-        return ObjectsEffects.Picture(100, 100).gameObject;
+        return PrefabKit.Picture(100, 100).gameObject;
     }
 
     [ResourcePath("prefabs/gift_box")]
     static GameObject GiftBox()
     {
-        return ObjectsEffects.Picture(200, 200).gameObject;
+        return PrefabKit.Picture(200, 200).gameObject;
     }
 
     [ResourcePath("prefabs/coin_menu")]
     static GameObject CoinMenu()
     {
-        return ObjectsEffects.Picture(60, 60).gameObject;
+        return PrefabKit.Picture(60, 60).gameObject;
     }
 
     /// <summary>GiftState reads child 0 as the "+N" Text and child 1 as the star.</summary>

@@ -45,6 +45,12 @@ public static class PrefabKit
         return sr;
     }
 
+    /// <summary>A prefab root drawn by one blank sprite of w by h.</summary>
+    public static SpriteRenderer Picture(float w, float h)
+    {
+        return Sprite(null, "prefab", 0, 0, w, h);
+    }
+
     public static Text Label(Transform parent, string name, float x, float y, string text = "")
     {
         Text t = Child<Text>(parent, name, x, y);

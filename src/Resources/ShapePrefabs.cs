@@ -150,7 +150,7 @@ public static class ShapePrefabs
     /// <summary>Debris thrown off a hard landing; it falls through everything until it leaves the view.</summary>
     static GameObject Particle(float w, float h)
     {
-        SpriteRenderer pic = ObjectsEffects.Picture(w, h);
+        SpriteRenderer pic = PrefabKit.Picture(w, h);
         pic.gameObject.AddComponent<Rigidbody2D>();
         pic.gameObject.AddComponent<OutOfBoundsDestructor>();
         return pic.gameObject;
@@ -364,7 +364,7 @@ public static class ShapePrefabs
     [ResourcePath("prefabs/star_particle")]
     static GameObject Star()
     {
-        SpriteRenderer pic = ObjectsEffects.Picture(60, 60);
+        SpriteRenderer pic = PrefabKit.Picture(60, 60);
         pic.gameObject.AddComponent<StarParticleController>().sprite = pic;
         return pic.gameObject;
     }
