@@ -176,7 +176,10 @@ public class ARPlayState : DNGameState
                     // If a cancelled drag is still sliding back, it is stopped where it is instead
                     // of being snapped to the centre.
                     if (cancelMoving)
+                    {
                         currentShape.transform.DOKill();
+                        cancelMoving = false;
+                    }
                     currentShape.transform.DOComplete();
 
                     OnMouseDown(pos);
@@ -481,7 +484,7 @@ public class ARPlayState : DNGameState
             float low;
 
             top = renderer.bounds.extents.y;
-            low = renderer.bounds.extents.y;
+            low = -renderer.bounds.extents.y;
 
             if (top > lowestY)
                 lowestY = top;
@@ -678,7 +681,7 @@ public class ARPlayState : DNGameState
         .DOScale(Vector3.zero, 0.5f)
         .OnComplete(()=> 
         {
-            GameObject.Destroy(loseShape);
+            GameObject.Destroy(loseShape.gameObject);
         });
         
     }

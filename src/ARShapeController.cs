@@ -197,8 +197,8 @@ public class ARShapeController : MonoBehaviour
                     if (rotations.Count - 2 - i < 0)
                         break;
                     // DeltaAngle keeps the difference within -180 to 180, so going from 359 to 1
-                    // counts as 2 degrees.
-                    float angle = Mathf.DeltaAngle(rotations[rotations.Count - 2 - i], rotations[rotations.Count - 1]);
+                    // counts as 2 degrees; its size is taken, so turning either way counts.
+                    float angle = Mathf.Abs(Mathf.DeltaAngle(rotations[rotations.Count - 2 - i], rotations[rotations.Count - 1]));
                     if (angle > maxAngle)
                         maxAngle = angle;
                 }

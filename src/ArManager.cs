@@ -162,9 +162,8 @@ public class ArManager : MonoBehaviour
 	
 	void LateUpdate()
 	{
-		// Clears the found surface and hides the stage while aiming, when this frame number check
-		// holds.
-		if (aiming && automaticHitTestFrameCount == Time.frameCount + 1)
+		// Clears the found surface and hides the stage while aiming, on a frame with no hit test.
+		if (aiming && automaticHitTestFrameCount != Time.frameCount)
 		{
 			surfaceFinded = false;
 			anchorStage.SetActive(false);

@@ -20,9 +20,7 @@ public class BlinkEffect
 		shining.DOFade(0f, 0.3f).SetDelay(0.3f).SetEase(Ease.InOutSine);
 		shining.transform.DOLocalRotate(new Vector3(0f, 0f, 180f), 0.6f).SetEase(Ease.InOutSine).OnComplete(delegate
 		{
-			// Destroys only the SpriteRenderer component; the created object itself stays in the
-			// layer.
-			Object.Destroy(shining);
+			Object.Destroy(shining.gameObject);
 		});
 	}
 }

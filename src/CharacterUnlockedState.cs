@@ -56,6 +56,7 @@ public class CharacterUnlockedState : DNGameState
     private void OnCloseTouch()
     {
         if (showed) {
+            showed = false;
             RunHideGuiTweens();
 
             // The pop waits 0.3 s for the hide tweens; the unlock check then runs after the pop,

@@ -61,12 +61,16 @@ public class DNButtonLight : DNButtonBase
 
     /// <summary>
     /// The hit box is centred on the button's transform, with half-extents from the current icon.
-    /// bounds is already in world units, and this multiplies by localScale again.
+    /// bounds is already in world units, scale included.
     /// </summary>
     protected override bool HitTestSmart(Vector2 pos)
     {
-        float w = curIcon.bounds.size.x * hitZoneScaleX * curIcon.transform.localScale.x * 0.5f;
-        float h = curIcon.bounds.size.y * hitZoneScaleY * curIcon.transform.localScale.y * 0.5f;
+        if (!inputEnabled)
+        {
+            return false;
+        }
+        float w = curIcon.bounds.size.x * hitZoneScaleX * 0.5f;
+        float h = curIcon.bounds.size.y * hitZoneScaleY * 0.5f;
 
         return pos.x > transform.position.x - w && pos.x < transform.position.x + w && pos.y > transform.position.y - h && pos.y < transform.position.y + h;
     }

@@ -107,8 +107,8 @@ public class DNButtonSound : DNButtonBase
     /// </summary>
     protected override bool HitTestSmart(Vector2 pos)
     {
-        float w = onUp.bounds.size.x * hitZoneScaleX * onUp.transform.localScale.x * 0.5f;
-        float h = onUp.bounds.size.y * hitZoneScaleY * onUp.transform.localScale.y * 0.5f;
+        float w = onUp.bounds.size.x * hitZoneScaleX * 0.5f;
+        float h = onUp.bounds.size.y * hitZoneScaleY * 0.5f;
 
         return pos.x > transform.position.x - w && pos.x < transform.position.x + w && pos.y > transform.position.y - h && pos.y < transform.position.y + h;
     }

@@ -227,11 +227,16 @@ public class DNButtonUpDownIcon : DNButtonBase
     {
         stateUp.DOComplete();
         stateDown.DOComplete();
-        // Unlike the other methods, this one has no check on icon.
-        icon.DOComplete();
+        if (icon)
+        {
+            icon.DOComplete();
+        }
         stateUp.color = new Color(stateUp.color.r, stateUp.color.g, stateUp.color.b, 0.3f);
         stateDown.color = new Color(stateDown.color.r, stateDown.color.g, stateDown.color.b, 0.3f);
-        icon.color = new Color(icon.color.r, icon.color.g, icon.color.b, 0.3f);
+        if (icon)
+        {
+            icon.color = new Color(icon.color.r, icon.color.g, icon.color.b, 0.3f);
+        }
     }
 
     public override void RunHideWithAlphaAnim(float delay = 0)
@@ -475,10 +480,8 @@ public class DNButtonVibration : DNButtonBase
             if (callback != null)
             {
                 DNSoundManager.GetInstance().PlaySound("click", 1);
-                // The callback runs here and again inside ToggleVibration, so it fires twice per
-                // tap.
-                callback();
             }
+            // ToggleVibration runs the callback once the setting has flipped.
             ToggleVibration();
             Select(false);
             return true;
@@ -628,9 +631,10 @@ public class DNCheckBox : DNButtonBase
 
     protected override bool HitTestSmart(Vector2 pos)
     {
-        // The hit box is sized from the check sprite's bounds.
-        float hitZoneSizeX = checkedPic.bounds.size.x * hitZoneScaleX / 2f;
-        float hitZoneSizeY = checkedPic.bounds.size.y * hitZoneScaleY / 2f;
+        // The hit box is sized from the check sprite itself, so it keeps its size while the
+        // unchecked sprite is inactive.
+        float hitZoneSizeX = checkedPic.sprite.bounds.size.x * checkedPic.transform.lossyScale.x * hitZoneScaleX / 2f;
+        float hitZoneSizeY = checkedPic.sprite.bounds.size.y * checkedPic.transform.lossyScale.y * hitZoneScaleY / 2f;
         return pos.x > transform.position.x - hitZoneSizeX && pos.x < transform.position.x + hitZoneSizeX
                                                           && pos.y > transform.position.y - hitZoneSizeY && pos.y < transform.position.y + hitZoneSizeY;
     }
@@ -696,9 +700,9 @@ public class DNFadeButton : DNButtonBase
 
     protected override bool HitTestSmart(Vector2 pos)
     {
-        // No halving here: the zone spans the full bounds times scale on each side of the centre.
-        float hitZoneSizeX = picture.bounds.size.x * hitZoneScaleX * transform.localScale.x;
-        float hitZoneSizeY = picture.bounds.size.y * hitZoneScaleY * transform.localScale.y;
+        // The world bounds already hold the scale; half of them lies on each side of the centre.
+        float hitZoneSizeX = picture.bounds.size.x * hitZoneScaleX / 2f;
+        float hitZoneSizeY = picture.bounds.size.y * hitZoneScaleY / 2f;
         return pos.x > transform.position.x - hitZoneSizeX && pos.x < transform.position.x + hitZoneSizeX
                                                        && pos.y > transform.position.y - hitZoneSizeY && pos.y < transform.position.y + hitZoneSizeY;
     }

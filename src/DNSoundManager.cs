@@ -114,6 +114,7 @@ public class DNSoundManager : MonoBehaviour
         }
 
         musicSource.clip = clip;
+        musicSource.volume = volume;
         musicSource.loop = true;
         musicSource.Play();
 

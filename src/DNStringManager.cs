@@ -26,6 +26,7 @@ public class DNStringManager {
             }
 
             case SystemLanguage.Chinese:
+            case SystemLanguage.ChineseSimplified:
             {
                 curLangDict = Strings.ch_simple;
                 break;

@@ -58,9 +58,11 @@ public class DNSwipableGameState : DNGameState
             }
         }
 
-        // If all samples share the current liveTime, dt is 0 and the division gives infinity or
-        // NaN.
+        // If all samples share the current liveTime, no time has passed and no speed is measured.
         float dt = liveTime - slidePositions[i].liveTime;
+        if(dt == 0) {
+            return Vector2.zero;
+        }
 
         // Units per second, e.g. 100 units over 0.25 s gives 400.
         return (slidePositions[slidePositions.Count - 1].pos - slidePositions[i].pos)/ dt;

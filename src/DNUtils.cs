@@ -181,9 +181,9 @@ public class DNUtils
     /// </summary>
     public static Color ToUnityColor(uint color)
     {
-        float r = (float)((color & 0xff0000) >> 16) / 256f;
-        float g = (float)((color & 0x00ff00) >> 8) / 256f;
-        float b = (float)((color & 0x0000ff) >> 0) / 256f;
+        float r = (float)((color & 0xff0000) >> 16) / 255f;
+        float g = (float)((color & 0x00ff00) >> 8) / 255f;
+        float b = (float)((color & 0x0000ff) >> 0) / 255f;
 
         return new Color(r, g, b, 1);
     }

@@ -71,6 +71,7 @@ public class DailyChallengeRewardState : DNGameState
     private void OnCloseTouch()
     {
         if (showed) {
+            showed = false;
             RunHideGuiTweens();
 
             AddGameObject(new DNTimer(delegate {

@@ -151,6 +151,7 @@ public class DailyRewardState : DNGameState
     private void OnCloseTouch()
     {
         if (showed) {
+            showed = false;
             RunHideGuiTweens();
 
             AddGameObject(new DNTimer(delegate {

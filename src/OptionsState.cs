@@ -102,7 +102,9 @@ public class OptionsState : DNGameState {
     }
 
     public override void OnAndroidBackTouch() {
-        OnBackTouch();
+        if (!hidding) {
+            OnBackTouch();
+        }
     }
 
     void OnVibrationTouch() {

@@ -54,11 +54,11 @@ public class PerfectEffect : MonoBehaviour {
                 // Target colours are computed now from the current colour, so SetColor must be
                 // called before SetPower to pulse from the shape colour.
                 counterLabel.DOColor(counterLabel.color + new Color(0.15f,0.15f,0.15f,0f), 0.25f).SetDelay(0.4f).SetEase(Ease.Linear);
-                counterLabel.DOColor(counterLabel.color + new Color(0.15f,0.15f,0.15f,0f), 0.25f).SetDelay(0.6f).SetEase(Ease.Linear);
+                counterLabel.DOColor(counterLabel.color, 0.25f).SetDelay(0.65f).SetEase(Ease.Linear);
             }
             else {
                 counterLabel.DOColor(counterLabel.color - new Color(0.05f,0.05f,0.05f,0f), 0.25f).SetDelay(0.4f).SetEase(Ease.Linear);
-                counterLabel.DOColor(counterLabel.color - new Color(0.05f,0.05f,0.05f,0f), 0.25f).SetDelay(0.65f).SetEase(Ease.Linear);
+                counterLabel.DOColor(counterLabel.color, 0.25f).SetDelay(0.65f).SetEase(Ease.Linear);
             }
         }
         else {

@@ -145,6 +145,7 @@ public class PlayState : DNGameState
     public Transform layer;
     public Transform particlesLayer;
     private static PlayState instance;
+    private static readonly float projectMaxLinearCorrection = Physics2D.maxLinearCorrection;
 
     public List<GameObject> particles;
 
@@ -269,9 +270,8 @@ public class PlayState : DNGameState
         Physics2D.timeToSleep = 0.3f;
 
         Physics2D.maxTranslationSpeed = 5000f;
-        // This multiplies whatever the current project value is, so running Init twice would
-        // compound it.
-        Physics2D.maxLinearCorrection *= 100;
+        // 100 times the project value, taken once, so running Init again does not compound it.
+        Physics2D.maxLinearCorrection = projectMaxLinearCorrection * 100;
 
         // The start height is the pedestal's top, the only item in allObjects at this point. All
         // scores and goals are measured from it.
@@ -502,6 +502,7 @@ public class PlayState : DNGameState
                     currentShape.transform.DOKill();
                     aim.DOKill();
                     aim.transform.DOKill();
+                    cancelMoving = false;
                 }
 
                 // This finishes the slide-in from MoveShapeFromNextToHand, so the shape is at its

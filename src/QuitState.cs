@@ -13,6 +13,8 @@ public class QuitState : DNGameState
 
 	public DNGuiObject buttonClose;
 
+	private bool hidding;
+
 	public QuitState()
 	{
 	}
@@ -39,6 +41,11 @@ public class QuitState : DNGameState
 
 	private void OnNoTouch()
 	{
+		if (this.hidding)
+		{
+			return;
+		}
+		this.hidding = true;
 		this.RunHideGuiTweens();
 		// Pops the state only after 0.5 seconds so the hide tweens can finish before the screen
 		// goes away.

@@ -407,8 +407,9 @@ public class SelectChallengeState : DNSwipableGameState
 		bool result = base.OnMouseDown(pos);
 		this.edgeTween = false;
 		// A new touch stops any running slide or snap-back, so the drag starts from the current
-		// position.
+		// position; a stopped slide-in ends the showing phase.
 		this.balls.transform.DOKill(false);
+		this.showing = false;
 		this.scrolling = true;
 		this.oldLayerY = this.balls.transform.localPosition.y;
 		this.touchPoint = pos.y;
@@ -423,6 +424,7 @@ public class SelectChallengeState : DNSwipableGameState
 	private void OnChallengesAvailable()
 	{
 		this.daylyChallengesTimer.gameObject.SetActive(false);
+		this.rewardData.gameObject.SetActive(true);
 		for (int i = 0; i < 3; i++)
 		{
 			this.dailyChallengeButtons[i].SetLocked(false);

@@ -138,9 +138,8 @@ public class SelectCharacterState : DNSwipableGameState
 			num = -310f;
 			num2 -= this.iconsDistanceY;
 		}
-		// Undoes the last row step so num2 points at the last free row again; the divider goes
-		// just below it and the paid grid starts 200 lower.
-		num2 += this.iconsDistanceY;
+		// num2 is one row step below the last free row; the paid grid starts 200 lower, and the
+		// divider goes midway between the last free row and the first paid one.
 		this.dottedLine.transform.localPosition = new Vector3(0f, num2 - 100f + this.iconsDistanceY / 2f);
 		int num5 = 0;
 		num2 -= 200f;
@@ -374,6 +373,7 @@ public class SelectCharacterState : DNSwipableGameState
 		bool result = base.OnMouseDown(pos);
 		this.edgeTween = false;
 		this.balls.transform.DOKill(false);
+		this.showing = false;
 		this.scrolling = true;
 		this.oldLayerY = this.balls.transform.localPosition.y;
 		this.touchPoint = pos.y;

@@ -36,7 +36,7 @@ public class ShapeController : MonoBehaviour
 	private List<float> rotations = new List<float>();
 	private float correction = 1f;
 	private float lastSoundTime = -10000f;
-	private Vector2 lastCollisionPosition = Vector2.zero;
+	private Vector2 lastCollisionPosition = new Vector2(float.MaxValue, float.MaxValue);
 	private bool trailDestroying;
 	private float collisionTime;
 	private bool wasCollision;
@@ -205,10 +205,14 @@ public class ShapeController : MonoBehaviour
 			{
 				correction = 1.5f;
 			}
+			else
+			{
+				correction = 1f;
+			}
 			// An upright piece gets double tolerance. A tilted piece with fewer than two contacts
 			// gets a third of it, unless it is a bonus piece, because it may still be tipping
 			// over.
-			bool isVertical = Mathf.Abs(transform.localRotation.eulerAngles.z) < 1;
+			bool isVertical = Mathf.Abs(Mathf.DeltaAngle(0, transform.localRotation.eulerAngles.z)) < 1;
 			if (isVertical)
 			{
 				correction *= 2f;
@@ -254,9 +258,9 @@ public class ShapeController : MonoBehaviour
 					{
 						break;
 					}
-					// DeltaAngle is signed and only larger positive values replace the start value
-					// of 0, so rotation in the negative direction never raises this maximum.
-					float d = Mathf.DeltaAngle(rotations[rotations.Count - 2 - i], rotations[rotations.Count - 1]);
+					// DeltaAngle is signed, so its size is taken: turning either way raises this
+					// maximum.
+					float d = Mathf.Abs(Mathf.DeltaAngle(rotations[rotations.Count - 2 - i], rotations[rotations.Count - 1]));
 					if (d > biggestAngleDelta)
 					{
 						biggestAngleDelta = d;
@@ -502,7 +506,7 @@ public class ShapeController : MonoBehaviour
 		shapePic.DOKill(false);
         if (special)
         {
-            shapePic.DOColor(Color.white - new Color(tintOffset, tintOffset, tintOffset), 0.7f).SetEase(Ease.Linear).SetDelay(0.7f);
+            shapePic.DOColor(Color.white - new Color(tintOffset, tintOffset, tintOffset), 0.7f).SetEase(Ease.Linear);
             shapePic.DOColor(Color.white, 0.7f).SetEase(Ease.Linear).SetDelay(0.7f);
         }
         else

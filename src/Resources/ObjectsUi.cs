@@ -63,7 +63,7 @@ public static class ObjectsUi
         return button.gameObject;
     }
 
-    /// <summary>A cell of the character grid: rows are 310 apart, the paid rows start 200 below the free ones.</summary>
+    /// <summary>A cell of the character grid: rows are 310 apart, the paid rows start a row and 200 below the last free one.</summary>
     [ResourcePath("prefabs/character_button")]
     static GameObject Character()
     {

@@ -154,6 +154,7 @@ namespace UnityEngine
         Portuguese,
         Russian,
         Spanish,
+        ChineseSimplified,
         ChineseTraditional
     }
 
