@@ -53,6 +53,18 @@ public sealed class GameSession : IDisposable
         return this;
     }
 
+    /// <summary>A tap on the named object with the back key pressed in the same frame as the press, or as the release.</summary>
+    public void TapWithBack(string name, bool backOnRelease)
+    {
+        Vector3 at = Host.FindVisible(name).transform.position;
+        Input.SetKey("escape", !backOnRelease);
+        Host.Press(at.x, at.y, true);
+        Input.SetKey("escape", backOnRelease);
+        Host.Press(at.x, at.y, false);
+        Input.SetKey("escape", false);
+        Host.Frames(1);
+    }
+
     public List<string> Stack { get { return Host.States().ConvertAll(t => t.name); } }
     public string Top { get { return Stack.LastOrDefault(); } }
     public GameData Saved { get { return GameData.GetInstance(); } }

@@ -82,6 +82,9 @@ public class MetaTests
             Assert.Equal("SelectCharacterState", game.Top);
             CharacterButton[] buttons = OnTop<CharacterButton>(game);
             CharacterButton none = buttons[0], paid = buttons[7];
+            // Rows are 310 apart; the paid rows start a row and 200 below the last free one.
+            Assert.Equal(buttons[3].transform.position.y - 310, buttons[6].transform.position.y, 1);
+            Assert.Equal(buttons[6].transform.position.y - 510, paid.transform.position.y, 1);
             game.Run(Tap(paid));
             Assert.Contains(NotEnoughStars, game.Log.ToString());
             Assert.False(game.Saved.IsCharacterUnlocked(0, true));
@@ -129,7 +132,9 @@ public class MetaTests
             Assert.Equal(ButtonColor(Shapes.GetInstantce().specialShapes[1]), MainMenuState.g_instance.buttonCharacters.stateUp.color);
             Assert.Equal("CharacterUnlockedState", game.Top);
             Assert.True(game.Saved.IsCharacterUnlocked(2, false));
-            game.Run("wait 1", "tap buttonClose", "wait 1");
+            game.Run("wait 1");
+            game.TapWithBack("buttonClose", true);
+            game.Run("wait 1");
             Assert.Equal("MainMenuState", game.Top);
             Assert.True(game.Saved.GetCurrentCharacterID() == 1 && game.Saved.HasNewUnplayedCharacter());
         }
@@ -162,6 +167,25 @@ public class MetaTests
             Build(game);
             Assert.Equal(2, Regex.Matches(game.Log.ToString(), "complete challenge 14").Count);
             Assert.InRange(game.Saved.GetCoins() - coins, 0, 5);
+        }
+    }
+
+    [Fact]
+    public void ChallengeListTouchedWhileSlidingInStillScrollsOnAfterAFlick()
+    {
+        using (GameSession game = Menu())
+        {
+            game.Run("tap buttonChallenges");
+            while (game.Top != "SelectChallengeState")
+            {
+                game.Host.Frames(1);
+            }
+            // Pulled down to the top of the list, then flicked up.
+            game.Run("tap 470 -200", "wait 1", "drag 470 100 470 -500", "wait 2", "drag 470 -500 470 100");
+            Transform grid = SelectChallengeState.GetInstance().balls.transform;
+            float released = grid.localPosition.y;
+            game.Run("wait 0.5");
+            Assert.True(grid.localPosition.y > released + 100);
         }
     }
 
@@ -212,8 +236,13 @@ public class MetaTests
             Build(game);
             Assert.Equal("DailyChallengeRewardState", game.Top);
             Assert.All(Boosters(game.Saved), b => Assert.InRange(b, 1, 2));
-            game.Run("wait 1", "tap buttonOk", "wait 1");
-            // A character unlocked by the run's perfect landings may be announced over the list.
+            int unlocked = game.Saved.GetCharactersUnlocked();
+            game.Run("wait 1");
+            game.TapWithBack("buttonOk", true);
+            game.Run("wait 1");
+            // A character unlocked by the run's perfect landings may be announced over the list;
+            // ok and back in one frame close the reward once, so no second one is.
+            Assert.InRange(game.Saved.GetCharactersUnlocked() - unlocked, 0, 1);
             Assert.Equal(new[] { "PlayState", "SelectChallengeState" }, game.Stack.Take(2));
             Assert.DoesNotContain("DailyChallengeRewardState", game.Stack);
             Assert.All(SelectChallengeState.GetInstance().dailyChallengeButtons, b => Assert.True(b.completeMark.gameObject.activeInHierarchy && b.lockIcon.enabled));

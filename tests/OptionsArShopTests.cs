@@ -83,7 +83,12 @@ public class OptionsArShopTests
         {
             Assert.Contains("\"Tap to start\"", game.Run("tap buttonOptions", "wait 1", "tap buttonAr", "wait 2", "screen"));
             Assert.Equal(new[] { "ArFindSurfaceState" }, game.Stack);
-            game.Run("tap 0 0", "wait 1", "drag 0 0 0 0", "wait 2.5", "drag 0 0 25 0", "wait 2.5");
+            // Turned away from the floor, the plane finder reports no hits: the surface is lost.
+            ArManager.GetInstance().planeFinder.enabled = false;
+            Assert.Contains("\"Point your camera at a flat surface\"", game.Run("wait 0.5", "tap 0 0", "wait 1", "screen"));
+            Assert.Equal(new[] { "ArFindSurfaceState" }, game.Stack);
+            ArManager.GetInstance().planeFinder.enabled = true;
+            game.Run("wait 0.5", "tap 0 0", "wait 1", "drag 0 0 0 0", "wait 2.5", "drag 0 0 25 0", "wait 2.5");
             Assert.Contains("scoreLabel \"2\"", game.Run("screen"));
             game.Run("drag 0 0 500 0", "wait 4");
             Assert.Equal(new[] { "ARPlayState", "ArLoseState" }, game.Stack);
@@ -93,6 +98,27 @@ public class OptionsArShopTests
             Assert.Equal(new[] { "ARPlayState" }, game.Stack);
             game.Run("tap buttonLeaveAR", "wait 1");
             Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
+        }
+    }
+
+    [Fact]
+    public void ArBlockStraddlingTheCutIsShadedOnceTheGrowingTowerIsLowered()
+    {
+        using (GameSession game = InAr())
+        {
+            UnityEngine.Random.InitState(1);
+            bool shaded = false;
+            for (int i = 0; i < 8; i++)
+            {
+                game.Run("drag 0 0 0 0");
+                for (int f = 0; f < 25; f++)
+                {
+                    game.Run("wait 0.1");
+                    shaded |= Engine.FindAll<MeshRenderer>().Any(r => r.material.renderQueue == ARPlayState.SHOW_RENDER_QUEUE);
+                }
+            }
+            Assert.Contains("scoreLabel \"8\"", game.Run("screen"));
+            Assert.True(shaded);
         }
     }
 

@@ -142,6 +142,26 @@ public class RunTests
     }
 
     [Fact]
+    public void ShapeDraggedFarOffIsGivenBackAndTheNextShapeGrabbedWhileArrivingIsFullSize()
+    {
+        using (GameSession game = NewRun())
+        {
+            Land(game, 1);
+            // Dragged past the edge: given back; grabbed again while it slides back, and dropped.
+            game.Run("drag -450 -300 450 -300", Drop, "wait 0.1");
+            ShapeController next = null;
+            while (next == null)
+            {
+                game.Host.Frames(1);
+                next = PlayState.GetInstance().layer.GetComponentsInChildren<ShapeController>().FirstOrDefault(s => s.transform.localScale.x < 0.8f);
+            }
+            game.Run(Drop, "wait 3");
+            Assert.Equal(1f, next.transform.localScale.x, 3);
+            Assert.Equal(3, PlayState.GetInstance().layer.GetComponentsInChildren<ShapeController>().Count(s => s.GetComponent<Rigidbody2D>().bodyType == RigidbodyType2D.Static));
+        }
+    }
+
+    [Fact]
     public void LoseScreenShowsTheScoreAndNewBestThenATapGoesBackToTheMenu()
     {
         using (GameSession game = NewRun())

@@ -9,7 +9,10 @@ public class StartTests
         using (GameSession game = new GameSession())
         {
             Assert.Equal(new[] { "PlayState", "MainMenuState", "DailyRewardState" }, game.Stack);
-            game.PastDailyReward();
+            // Ok and back in one frame close it once.
+            game.Run("wait 1");
+            game.TapWithBack("buttonOk", true);
+            game.Run("wait 1");
             Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
             Assert.Contains("tapToStartLabel \"Tap to start\"", game.Run("screen"));
         }
@@ -35,8 +38,13 @@ public class StartTests
             game.Run("tap 0 -680", "wait 2");
             Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
 
-            // Back closes the top screen only; on the menu itself it asks to quit.
+            // Back closes the top screen only, also with a tap that closes it in the same frame;
+            // on the menu itself it asks to quit.
             game.Run("tap buttonOptions", "wait 1", "back", "wait 2");
+            Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
+            game.Run("tap buttonOptions", "wait 1");
+            game.TapWithBack("buttonOptions", false);
+            game.Run("wait 2");
             Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
             game.Run("back", "wait 1");
             Assert.Equal("QuitState", game.Top);

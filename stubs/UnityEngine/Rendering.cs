@@ -155,7 +155,8 @@ namespace UnityEngine
         /// <summary>The size of what is drawn, centred on the object, before its transform.</summary>
         internal virtual Vector3 LocalSize { get { return Vector3.one; } }
 
-        public Bounds bounds { get { return transform.WorldBounds(LocalSize); } }
+        /// <summary>Empty on an inactive object, as in the engine.</summary>
+        public Bounds bounds { get { return gameObject.activeInHierarchy ? transform.WorldBounds(LocalSize) : new Bounds(); } }
     }
 
     public sealed class SpriteRenderer : Renderer
