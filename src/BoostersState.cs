@@ -17,6 +17,8 @@ public class BoostersState : DNGameState {
     public Text rotateText;
     public SpriteRenderer rotateMark;
 
+    bool hidding = false;
+
     public void InitData(ChallengeBase challenge) {
         buttonBoosterRainbow.SetHandler(OnRainbowTouch);
         buttonBoosterDrop.SetHandler(OnDropTouch);
@@ -45,6 +47,10 @@ public class BoostersState : DNGameState {
     }
 
     public override void OnAndroidBackTouch() {
+        if (hidding) {
+            return;
+        }
+        hidding = true;
         RunHideGuiTweens();
         AddGameObject(new DNTimer(DNStateManager.GetInstance().PopState, 0.2f));
     }
@@ -52,7 +58,8 @@ public class BoostersState : DNGameState {
     public override bool OnMouseDown(Vector2 pos) {
         var handled = base.OnMouseDown(pos);
         // A touch no button handled counts as a tap outside and closes the popup.
-        if (!handled) {
+        if (!handled && !hidding) {
+            hidding = true;
             RunHideGuiTweens();
             AddGameObject(new DNTimer(DNStateManager.GetInstance().PopState, 0.2f));
         }

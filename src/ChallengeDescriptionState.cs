@@ -10,6 +10,7 @@ public class ChallengeDescriptionState : DNGameState {
 
     private int number;
     private bool daily;
+    private bool hidding;
     ChallengeType challengeType;
 
     public override void Init() {
@@ -50,6 +51,10 @@ public class ChallengeDescriptionState : DNGameState {
     }
 
     void OnCloseTouch() {
+        if (hidding) {
+            return;
+        }
+        hidding = true;
         RunHideGuiTweens();
         // Popping is delayed 0.2 seconds so the hide tweens can finish first.
         AddGameObject(new DNTimer(() => {DNStateManager.GetInstance().PopState();}, 0.2f));

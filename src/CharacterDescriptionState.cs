@@ -7,6 +7,7 @@ public class CharacterDescriptionState : DNGameState {
     public DNGuiObject buttonClose;
     public Text descriptionText;
     public Text progress;
+    private bool hidding;
     public GameObject panel;
     public SpriteRenderer shape;
 
@@ -31,6 +32,10 @@ public class CharacterDescriptionState : DNGameState {
     }
 
     void OnCloseTouch() {
+        if (hidding) {
+            return;
+        }
+        hidding = true;
         RunHideGuiTweens();
         AddGameObject(new DNTimer(() => { DNStateManager.GetInstance().PopState(); }, 0.2f));
     }

@@ -9,6 +9,7 @@ public class PauseState : DNGameState {
 
     public DNButtonUpDownIcon continueButton;
     public DNButtonUpDownIcon exitButton;
+    bool hidding = false;
 
     public override void Init() {
         exitButton.SetHandler(new System.Action(OnExitTouch));
@@ -16,6 +17,10 @@ public class PauseState : DNGameState {
     }
 
     void OnContinueTouch() {
+        if (hidding) {
+            return;
+        }
+        hidding = true;
         RunHideGuiTweens();
         // The pop waits 0.7 s so the hide tweens can play before the run resumes.
         AddGameObject(new DNTimer(DNStateManager.GetInstance().PopState, 0.7f, 1));

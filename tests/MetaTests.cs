@@ -112,7 +112,8 @@ public class MetaTests
             game.Run(Tap(OnTop<CharacterButton>(game)[2]), "wait 1");
             Assert.Equal("CharacterDescriptionState", game.Top);
             Assert.Contains("descriptionText \"Build a tower of height 30\" at 0 0\n  progress \"12/30\"", game.Run("screen"));
-            game.Run("tap buttonClose", "wait 1");
+            game.TapWithBack("buttonClose", true);
+            game.Run("wait 1");
             Assert.Equal("SelectCharacterState", game.Top);
             Assert.False(game.Saved.IsCharacterUnlocked(2, false));
         }

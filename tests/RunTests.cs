@@ -319,6 +319,11 @@ public class RunTests
             Assert.Same(shape, InHand());
             Assert.Equal(0, shape.transform.localEulerAngles.z);
             Assert.Single(PlayState.GetInstance().layer.GetComponentsInChildren<ShapeController>());
+            // A tap outside and back in one frame close it once.
+            game.Run("tap buttonBoosters", "wait 0.5");
+            game.TapWithBack("coinsText", false);
+            game.Run("wait 0.5");
+            Assert.Equal(new[] { "PlayState" }, game.Stack);
         }
     }
 }
