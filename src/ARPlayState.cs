@@ -238,7 +238,7 @@ public class ARPlayState : DNGameState
     private bool cancelMoving = false;
     /// <summary>
     /// Gives the held shape back to spawnedShape so a later touch can pick it up again. The flag
-    /// stays set until the slide back to x = 0 ends.
+    /// stays set until the slide back to x = 0 ends or a touch takes the shape again.
     /// </summary>
     private void CancelDrag()
     {

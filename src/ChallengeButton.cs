@@ -166,10 +166,10 @@ public class ChallengeButton : DNButtonBase
 		{
 			return false;
 		}
-		// Half-extents of the hit box: sprite bounds times hit zone scale times local scale,
-		// halved because the box is centred on the button position.
-		float num = icon.bounds.size.x * hitZoneScaleX * icon.transform.localScale.x * 0.5f;
-		float num2 = icon.bounds.size.y * hitZoneScaleY * icon.transform.localScale.y * 0.5f;
+		// Half-extents of the hit box: world sprite bounds times hit zone scale, halved because
+		// the box is centred on the button position.
+		float num = icon.bounds.size.x * hitZoneScaleX * 0.5f;
+		float num2 = icon.bounds.size.y * hitZoneScaleY * 0.5f;
 		return pos.x > base.transform.position.x - num && pos.x < base.transform.position.x + num && pos.y > base.transform.position.y - num2 && pos.y < base.transform.position.y + num2;
 	}
 

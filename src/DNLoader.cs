@@ -327,9 +327,9 @@ public class DNButtonUpDownText : DNButtonBase
             return false;
         }
 
-        // Also multiplies by the state sprite's local scale, on top of its renderer bounds.
-        float hitZoneSizeX = stateUp.bounds.size.x * hitZoneScaleX * stateUp.transform.localScale.x * 0.5f;
-        float hitZoneSizeY = stateUp.bounds.size.y * hitZoneScaleY * stateUp.transform.localScale.y * 0.5f;
+        // The renderer bounds are in world units, the sprite's scale included.
+        float hitZoneSizeX = stateUp.bounds.size.x * hitZoneScaleX * 0.5f;
+        float hitZoneSizeY = stateUp.bounds.size.y * hitZoneScaleY * 0.5f;
         return pos.x > transform.position.x - hitZoneSizeX && pos.x < transform.position.x + hitZoneSizeX
                                                           && pos.y > transform.position.y - hitZoneSizeY && pos.y < transform.position.y + hitZoneSizeY;
     }
@@ -555,8 +555,8 @@ public class DNButtonVibration : DNButtonBase
     /// </summary>
     protected override bool HitTestSmart(Vector2 pos)
     {
-        float hitZoneSizeX = onUp.bounds.size.x * hitZoneScaleX * onUp.transform.localScale.x * 0.5f;
-        float hitZoneSizeY = onUp.bounds.size.y * hitZoneScaleY * onUp.transform.localScale.y * 0.5f;
+        float hitZoneSizeX = onUp.bounds.size.x * hitZoneScaleX * 0.5f;
+        float hitZoneSizeY = onUp.bounds.size.y * hitZoneScaleY * 0.5f;
         return pos.x > transform.position.x - hitZoneSizeX && pos.x < transform.position.x + hitZoneSizeX
                                                           && pos.y > transform.position.y - hitZoneSizeY && pos.y < transform.position.y + hitZoneSizeY;
     }

@@ -176,8 +176,7 @@ public class DNUtils
     }
 
     /// <summary>
-    /// Reads 0xRRGGBB and ignores the top byte. Dividing by 256 keeps each channel below 1, so
-    /// 0xFF0000 gives r = 255/256 ≈ 0.996, not 1.
+    /// Reads 0xRRGGBB and ignores the top byte; 0xFF0000 gives r = 1.
     /// </summary>
     public static Color ToUnityColor(uint color)
     {

@@ -236,8 +236,8 @@ public class SelectChallengeState : DNSwipableGameState
 		{
 			num = SelectChallengeState.lastBallsY;
 		}
-		// The grid starts 400 below its target and slides up in 0.35 seconds; scrolling input is
-		// ignored until the slide ends.
+		// The grid starts 400 below its target and slides up in 0.35 seconds; flicks and edge
+		// clamps wait until the slide ends or a touch stops it.
 		this.balls.transform.position = new Vector3(this.balls.transform.position.x, num - 400f, this.balls.transform.position.z);
 		this.balls.transform.DOLocalMoveY(num, 0.35f, false).OnComplete(delegate()
 		{

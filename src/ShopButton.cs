@@ -67,10 +67,10 @@ public class ShopButton : DNButtonBase
         {
             return false;
         }
-        // Half-extents of the hit box around the button's position, scaled by the hit-zone factors
-        // and the icon's local scale.
-        float rectX = icon.bounds.size.x * hitZoneScaleX * icon.transform.localScale.x * 0.5f;//additional 0.5f as a half of size
-        float rectY = icon.bounds.size.y * hitZoneScaleY * icon.transform.localScale.y * 0.5f;
+        // Half-extents of the hit box around the button's position, from the icon's world bounds
+        // scaled by the hit-zone factors.
+        float rectX = icon.bounds.size.x * hitZoneScaleX * 0.5f;//additional 0.5f as a half of size
+        float rectY = icon.bounds.size.y * hitZoneScaleY * 0.5f;
         if (pos.x > transform.position.x - rectX && pos.x < transform.position.x + rectX &&
             pos.y > transform.position.y - rectY && pos.y < transform.position.y + rectY)
         {
