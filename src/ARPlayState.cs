@@ -653,6 +653,8 @@ public class ARPlayState : DNGameState
     private void ShowLoseAnimation()
     {
         buttonLeaveAR.RunHideWithAlphaAnim(0);
+        // Faded out, it takes no more taps, so the run ends on the lose screen with its score.
+        buttonLeaveAR.inputEnabled = false;
         buttonLeaveARShadow.DOFade(0, 0.3f);
         loseShape.BlinkLose();
         // Leaving the normal state blocks input, scoring and further shifts while the tower is

@@ -80,6 +80,11 @@ public class ArManager : MonoBehaviour
         greenPlane.SetActive(false);
         aiming = true;
 		surfaceFinded = false;
+		// After a LeaveARMode the AR camera is turned back on; the first time Update does it.
+		if (initialized)
+		{
+			OnInitVuforia();
+		}
     }
 
 	/// <summary>

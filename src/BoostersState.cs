@@ -93,6 +93,7 @@ public class BoostersState : DNGameState {
     /// tweens are done.
     /// </summary>
     private void RunBooster(System.Action func) {
+        hidding = true;
         RunHideGuiTweens();
 
         AddGameObject(new DNTimer(() => 

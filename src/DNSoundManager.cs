@@ -142,5 +142,6 @@ public class DNSoundManager : MonoBehaviour
     public void UpdateSoundsData()
     {
         soundPlayedThisFrame.Clear();
+        CleanSoundObjects();
     }
 }

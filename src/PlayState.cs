@@ -1520,7 +1520,9 @@ public class PlayState : DNGameState
         {
             // This is read before ReportChallengeAction below may mark the challenge complete. It
             // therefore tells whether this is a replay, and coins are only paid the first time.
-            was_challenge_completed = GameData.GetInstance().IsChallengeCompleted(challenge.GetNumber(), challengeType);
+            was_challenge_completed = isDailyChallenge
+                ? GameData.GetInstance().IsDaylyChallengeCompleted(challenge.GetNumber())
+                : GameData.GetInstance().IsChallengeCompleted(challenge.GetNumber(), challengeType);
         }
 
         ReportChallengeAction(ChallengeAction.goalReached);
@@ -2916,6 +2918,11 @@ public class PlayState : DNGameState
 
     public void RunRainbowBooster()
     {
+        // Like the other boosters, it acts only on a shape in hand.
+        if (spawnedShape == null)
+        {
+            return;
+        }
         // The bonus balk would not spawn while waitNextState is set, so the state is reset first.
         state = GamePlayState.waitInput;
         HideFigure();

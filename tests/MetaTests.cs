@@ -230,6 +230,9 @@ public class MetaTests
             int play = Enumerable.Range(0, 3).First(n => !new[] { "Small", "SuperRebound", "Perfect" }.Any(game.Saved.GetDaylyChallenge(n).GetType().Name.Contains));
             game.Saved.CompleteChallenge((play + 1) % 3, true, Normal);
             game.Saved.CompleteChallenge((play + 2) % 3, true, Normal);
+            // The numbered challenge of the same number is done too; the daily still pays.
+            game.Saved.CompleteChallenge(play, false, Normal);
+            int coins = game.Saved.GetCoins();
             UnityEngine.Random.InitState(1);
             game.Run("tap buttonChallenges", "wait 2", "tap dailyChallenge" + (play + 1), "wait 1");
             Assert.Contains(game.Saved.GetDaylyChallenge(play).GetDescription(), game.Run("screen"));
@@ -237,6 +240,7 @@ public class MetaTests
             Build(game);
             Assert.Equal("DailyChallengeRewardState", game.Top);
             Assert.All(Boosters(game.Saved), b => Assert.InRange(b, 1, 2));
+            Assert.InRange(game.Saved.GetCoins() - coins, 20, 25);
             int unlocked = game.Saved.GetCharactersUnlocked();
             game.Run("wait 1");
             game.TapWithBack("buttonOk", true);

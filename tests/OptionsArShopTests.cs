@@ -98,6 +98,9 @@ public class OptionsArShopTests
             Assert.Equal(new[] { "ARPlayState" }, game.Stack);
             game.Run("tap buttonLeaveAR", "wait 1");
             Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
+            // Entered again, the AR camera is on again.
+            game.Run("tap buttonOptions", "wait 1", "tap buttonAr", "wait 2");
+            Assert.True(ArManager.GetInstance().arCamera.enabled && !ArManager.GetInstance().gameCamera.enabled);
         }
     }
 
@@ -242,7 +245,8 @@ public class OptionsArShopTests
         using (GameSession game = InAr())
         {
             game.Saved.OnEndGame(50);
-            game.Run("drag 0 0 0 0", "wait 2.5", "drag 0 0 500 0", "wait 4", "tap 0 0", "wait 1", "drag 0 0 500 0", "wait 4");
+            // The faded leave button takes no tap while the lost tower rises, so the score counts.
+            game.Run("drag 0 0 0 0", "wait 2.5", "drag 0 0 500 0", "wait 0.3", "tap buttonLeaveAR", "wait 4", "tap 0 0", "wait 1", "drag 0 0 500 0", "wait 4");
             Assert.Contains("bestScoreLabel \"1\"", game.Run("screen"));
             game.Start();
             Assert.Equal(1, game.Saved.GetBestScoreAR());

@@ -210,6 +210,10 @@ public class RunTests
         using (GameSession game = NewRun(0))
         {
             game.Saved.AddBoosters(1, 1, 1);
+            // With no shape in hand (one is falling) the rainbow does nothing and costs nothing.
+            game.Run(Drop, "tap buttonBoosters", "wait 0.3", "tap buttonBoosterRainbow", "wait 3");
+            Assert.NotNull(InHand());
+            Assert.Equal(1, game.Saved.GetRainbowBoosters());
             game.Run("tap buttonBoosters", "wait 0.5");
             Assert.Equal("BoostersState", game.Top);
             Assert.Equal("1", Text(game, "rotateText"));

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 /// <summary>Job 1 (start to the main menu) and the state stack's input dispatch.</summary>
@@ -48,6 +49,8 @@ public class StartTests
             Assert.Equal(new[] { "PlayState", "MainMenuState" }, game.Stack);
             game.Run("back", "wait 1");
             Assert.Equal("QuitState", game.Top);
+            // The click sounds are played out and gone.
+            Assert.DoesNotContain(Engine.FindAll<AudioSource>(), s => !s.isPlaying);
         }
     }
 }
