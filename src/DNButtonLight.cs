@@ -65,7 +65,7 @@ public class DNButtonLight : DNButtonBase
     /// </summary>
     protected override bool HitTestSmart(Vector2 pos)
     {
-        if (!inputEnabled)
+        if (!base.HitTestSmart(pos))
         {
             return false;
         }
