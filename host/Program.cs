@@ -47,6 +47,7 @@ public class Host
             }
         }
         Engine.Reset();
+        VuforiaRuntime.Reset();
         Application.quitRequested = false;
         BuildScene();
     }
@@ -86,8 +87,8 @@ public class Host
             ar.gameCamera = game;
             ar.arCamera = SceneObject<Camera>("ARCamera", c =>
             {
-                c.gameObject.AddComponent<VuforiaBehaviour>();
-                c.gameObject.AddComponent<DefaultInitializationErrorHandler>();
+                c.gameObject.AddComponent<VuforiaBehaviour>().enabled = false;
+                c.gameObject.AddComponent<DefaultInitializationErrorHandler>().enabled = false;
                 new GameObject("ARCameraContent").transform.SetParent(c.transform);
             });
             ar.anchorStage = new GameObject("GroundPlaneStage");

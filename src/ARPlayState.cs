@@ -476,7 +476,9 @@ public class ARPlayState : DNGameState
         float lowestY = -10000;
         float highestY = 10000;
 
-
+        // A hidden block has no renderers to measure, so it is shown again first; a block that
+        // the tower raises back above the cut then stays shown.
+        shape.SetActive(true);
         var renders = shape.GetComponentsInChildren<MeshRenderer>();
         foreach (var renderer in renders)
         {

@@ -80,10 +80,15 @@ public class ArManager : MonoBehaviour
         greenPlane.SetActive(false);
         aiming = true;
 		surfaceFinded = false;
-		// After a LeaveARMode the AR camera is turned back on; the first time Update does it.
+		// After a LeaveARMode the AR camera is turned back on; the first time Vuforia is started
+		// here and Update turns it on once Vuforia reports it has initialized.
 		if (initialized)
 		{
 			OnInitVuforia();
+		}
+		else
+		{
+			InitVuforia();
 		}
     }
 

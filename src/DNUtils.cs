@@ -501,8 +501,8 @@ public class DNUtils
         "Google Pixel 2 XL",
         "Huawei Nexus 6P",
         "motorola Moto G (4)",
-        "iPad 6,11", 
-        "iPad 6,12", 
+        "iPad6,11",
+        "iPad6,12",
 
         "iPad4,1",
         "iPad4,2",

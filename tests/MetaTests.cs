@@ -191,6 +191,25 @@ public class MetaTests
     }
 
     [Fact]
+    public void DailyRowScrollsWithTheChallengeGridSoATapOpensTheChallengeUnderIt()
+    {
+        using (GameSession game = Menu())
+        {
+            // Pulled down to the top of the list, then dragged up slowly until the first row
+            // stands where the daily row stood.
+            game.Run("tap buttonChallenges", "wait 2", "drag 0 100 0 -500", "wait 2");
+            float up = SelectChallengeState.GetInstance().dailyChallengeButtons[0].transform.position.y - Challenge(game, 1).transform.position.y;
+            for (int i = 0; i <= 20; i++)
+            {
+                game.Host.Press(0, -500 + up * Math.Min(i, 10) / 10f, true);
+            }
+            game.Host.Press(0, -500 + up, false);
+            game.Run("wait 2", Tap(Challenge(game, 1)), "wait 1");
+            Assert.Contains("descriptionText \"Reach a score of 20\"", game.Run("screen"));
+        }
+    }
+
+    [Fact]
     public void ChallengesFailOnTheirConditionWithoutStarsOrMark()
     {
         using (GameSession game = Menu())

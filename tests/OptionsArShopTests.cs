@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>Options, quit, AR, the AR lose screen's purchases, and the screens only reachable by path (gift, cheat, stars shop).</summary>
 public class OptionsArShopTests
 {
-    private const string ArDevice = "samsung SM-N920V";
+    private const string ArDevice = "iPad6,11";
 
     /// <summary>A player past the daily reward and the tutorial, so the menu shows its buttons.</summary>
     private static GameSession Player(params string[] options)
@@ -81,6 +81,8 @@ public class OptionsArShopTests
     {
         using (GameSession game = Player("--model", ArDevice))
         {
+            // On the menu the game camera shows; Vuforia starts only with AR.
+            Assert.True(ArManager.GetInstance().gameCamera.enabled && !ArManager.GetInstance().arCamera.enabled);
             Assert.Contains("\"Tap to start\"", game.Run("tap buttonOptions", "wait 1", "tap buttonAr", "wait 2", "screen"));
             Assert.Equal(new[] { "ArFindSurfaceState" }, game.Stack);
             // Turned away from the floor, the plane finder reports no hits: the surface is lost.
@@ -105,7 +107,7 @@ public class OptionsArShopTests
     }
 
     [Fact]
-    public void ArBlockStraddlingTheCutIsShadedOnceTheGrowingTowerIsLowered()
+    public void ArBlockStraddlingTheCutIsShadedOnceTheGrowingTowerIsLoweredAndShownAgainWhenItRisesBack()
     {
         using (GameSession game = InAr())
         {
@@ -122,6 +124,10 @@ public class OptionsArShopTests
             }
             Assert.Contains("scoreLabel \"8\"", game.Run("screen"));
             Assert.True(shaded);
+            // On a miss the lowered tower rises back whole: the pedestal shows again, the green plane goes.
+            game.Run("drag 0 0 500 0", "wait 8");
+            Assert.Equal(new[] { "ARPlayState", "ArLoseState" }, game.Stack);
+            Assert.True(ArManager.GetInstance().pedestal.activeInHierarchy && !ArManager.GetInstance().greenPlane.activeInHierarchy);
         }
     }
 

@@ -3,7 +3,8 @@ using static PrefabKit;
 
 /// <summary>
 /// The challenge list and its description popup. The list lays out its grid in balls and moves the
-/// white bars and the daily row itself; the top bar holds back, counter and stars.
+/// white bars and the daily row itself; the daily row scrolls with the grid in balls; the top bar
+/// holds back, counter and stars.
 /// </summary>
 public static class StatesChallenges
 {
@@ -25,7 +26,7 @@ public static class StatesChallenges
         list.buttonBack = Button<DNButtonUpDownIcon>(t, "buttonBack", -420, 780, 120, 120);
         list.challengesCounter = Label(t, "challengesCounter", 0, 780);
         list.coinsText = Label(t, "coinsText", 420, 780);
-        list.dailyChallengesGO = Child(t, "dailyChallenges");
+        list.dailyChallengesGO = Child(list.balls.transform, "dailyChallenges");
         Transform daily = list.dailyChallengesGO.transform;
         list.daylyChallengesHeader = Mesh(daily, "daylyChallengesHeader", 0, 60);
         list.daylyChallengesTimer = Mesh(daily, "daylyChallengesTimer", 0, -200);

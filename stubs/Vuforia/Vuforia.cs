@@ -1,6 +1,7 @@
-// Stand-in for the Vuforia Engine (Ground Plane) on a device: Vuforia initialises the first frame
-// the AR camera's VuforiaBehaviour runs, which starts the positional device tracker; the plane
-// finder then hits a floor at a fixed pose in front of the camera every frame.
+// Stand-in for the Vuforia Engine (Ground Plane) on a device: Vuforia initialises when the game
+// calls InitVuforia, or else the first frame the AR camera's VuforiaBehaviour runs; the behaviour
+// starts the positional device tracker; the plane finder then hits a floor at a fixed pose in
+// front of the camera every frame.
 using System;
 using UnityEngine;
 
@@ -8,7 +9,14 @@ namespace Vuforia
 {
     public class VuforiaRuntime
     {
-        public static VuforiaRuntime Instance { get; } = new VuforiaRuntime();
+        public static VuforiaRuntime Instance { get; private set; } = new VuforiaRuntime();
+
+        /// <summary>A new app start: Vuforia is not initialised and no tracker runs.</summary>
+        public static void Reset()
+        {
+            Instance = new VuforiaRuntime();
+            TrackerManager.Instance = new TrackerManager();
+        }
 
         public bool HasInitialized { get; private set; }
 
@@ -84,7 +92,7 @@ namespace Vuforia
 
     public class TrackerManager
     {
-        public static TrackerManager Instance { get; } = new TrackerManager();
+        public static TrackerManager Instance { get; internal set; } = new TrackerManager();
 
         private readonly PositionalDeviceTracker positionalDeviceTracker = new PositionalDeviceTracker();
 
