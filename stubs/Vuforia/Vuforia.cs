@@ -1,7 +1,7 @@
 // Stand-in for the Vuforia Engine (Ground Plane) on a device: Vuforia initialises when the game
-// calls InitVuforia, or else the first frame the AR camera's VuforiaBehaviour runs; the behaviour
-// starts the positional device tracker; the plane finder then hits a floor at a fixed pose in
-// front of the camera every frame.
+// calls InitVuforia; the first frame the AR camera's VuforiaBehaviour runs, it starts the
+// positional device tracker; the plane finder then hits a floor at a fixed pose in front of the
+// camera every frame.
 using System;
 using UnityEngine;
 
@@ -27,7 +27,7 @@ namespace Vuforia
         }
     }
 
-    /// <summary>On the AR camera: the first frame it runs, Vuforia initialises (once) and the device camera starts the tracker.</summary>
+    /// <summary>On the AR camera: the first frame it runs, the device camera starts the tracker.</summary>
     public class VuforiaBehaviour : MonoBehaviour
     {
         public static VuforiaBehaviour Instance { get; private set; }
@@ -44,10 +44,6 @@ namespace Vuforia
             if (!cameraStarted)
             {
                 cameraStarted = true;
-                if (!VuforiaRuntime.Instance.HasInitialized)
-                {
-                    VuforiaRuntime.Instance.InitVuforia();
-                }
                 TrackerManager.Instance.GetTracker<PositionalDeviceTracker>().Start();
                 DeviceTrackerARController.Instance.TrackerStarted();
             }
