@@ -2849,7 +2849,7 @@ public class PlayState : DNGameState
 
     public void SpawnBurnParticle(ShapeController shape)
     {
-        GameObject particle = ((Component) Pool.Spawn("star_particle")).gameObject;
+        GameObject particle = Pool.Spawn("star_particle").gameObject;
 
         particle.transform.SetParent(particlesLayer);
 
