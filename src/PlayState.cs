@@ -976,12 +976,12 @@ public class PlayState : DNGameState
         shapesCount++;
 
 
-        foreach (float var in new float[] {0, 90, 180, 270})
+        foreach (float rightAngle in new float[] {0, 90, 180, 270})
         {                       
             // A shape that comes to rest within 0.8° of a right angle is snapped exactly onto it.
-            if (Mathf.Abs(Mathf.DeltaAngle(shape.transform.localRotation.eulerAngles.z, var)) < 0.8f)
+            if (Mathf.Abs(Mathf.DeltaAngle(shape.transform.localRotation.eulerAngles.z, rightAngle)) < 0.8f)
             {                
-                shape.transform.DORotate(new Vector3(0, 0, var), 0.15f);
+                shape.transform.DORotate(new Vector3(0, 0, rightAngle), 0.15f);
                 break;
             }
         }
