@@ -1963,8 +1963,8 @@ public class PlayState : DNGameState
 
     private void OnBoostersTouch()
     {
-        var state = DNStateManager.GetInstance().PushState("prefabs/states/boostersstate") as BoostersState;
-        state.InitData(challenge);
+        var boostersState = DNStateManager.GetInstance().PushState("prefabs/states/boostersstate") as BoostersState;
+        boostersState.InitData(challenge);
     }
 
     public void RunChallenge(int challenge_number, bool daily, ChallengeType challenge_type)
