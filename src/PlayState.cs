@@ -955,8 +955,7 @@ public class PlayState : DNGameState
         lastSpawnedShape = shape;
 
         // The top is read after the shape has settled, so it includes the shape that just landed.
-        float newTopY = CalcTopY();
-        towerOffsetY = newTopY;
+        towerOffsetY = CalcTopY();
 
         if (!perfect)
         {
