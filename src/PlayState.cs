@@ -562,28 +562,28 @@ public class PlayState : DNGameState
         base.OnMouseMove(pos);
     }
 
-    private float CalcLeftEdge(GameObject obj)
+    private float CalcLeftEdge(GameObject shape)
     {
         float result = 1000;
 
         // The scale is set to the final target size for the mode before measuring, then restored.
         // This makes the edges right even while the shape is still tweening up from 70 %.
-        var oldScale = obj.transform.localScale;
+        var oldScale = shape.transform.localScale;
 
         if (smallShapesMode)
         {
-            obj.transform.localScale = Vector3.one * 0.45f;
+            shape.transform.localScale = Vector3.one * 0.45f;
         }
         else if (bigShapesMode)
         {
-            obj.transform.localScale = Vector3.one * 1.3f;
+            shape.transform.localScale = Vector3.one * 1.3f;
         }
         else
         {
-            obj.transform.localScale = Vector3.one;
+            shape.transform.localScale = Vector3.one;
         }
 
-        foreach (var sprite in obj.GetComponentsInChildren<SpriteRenderer>())
+        foreach (var sprite in shape.GetComponentsInChildren<SpriteRenderer>())
         {
             if (sprite.bounds.min.x < result)
             {
@@ -591,31 +591,31 @@ public class PlayState : DNGameState
             }
         }
 
-        obj.transform.localScale = oldScale;
+        shape.transform.localScale = oldScale;
 
         return result;
     }
 
-    private float CalcRightEdge(GameObject obj)
+    private float CalcRightEdge(GameObject shape)
     {
         float result = -1000;
 
-        var oldScale = obj.transform.localScale;
+        var oldScale = shape.transform.localScale;
 
         if (smallShapesMode)
         {
-            obj.transform.localScale = Vector3.one * 0.45f;
+            shape.transform.localScale = Vector3.one * 0.45f;
         }
         else if (bigShapesMode)
         {
-            obj.transform.localScale = Vector3.one * 1.3f;
+            shape.transform.localScale = Vector3.one * 1.3f;
         }
         else
         {
-            obj.transform.localScale = Vector3.one;
+            shape.transform.localScale = Vector3.one;
         }
 
-        foreach (var sprite in obj.GetComponentsInChildren<SpriteRenderer>())
+        foreach (var sprite in shape.GetComponentsInChildren<SpriteRenderer>())
         {
             if (sprite.bounds.max.x > result)
             {
@@ -623,7 +623,7 @@ public class PlayState : DNGameState
             }
         }
 
-        obj.transform.localScale = oldScale;
+        shape.transform.localScale = oldScale;
 
         return result;
     }
@@ -2629,20 +2629,20 @@ public class PlayState : DNGameState
         AddGameObject(new DNTimer(() => { upgrade.ShowApplyAnimation(); }, 0.8f, 1));
     }
 
-    public void BlinkSpawnedUpgrade(GameObject obj, Action on_blink_ended = null)
+    public void BlinkSpawnedUpgrade(GameObject upgradeObject, Action on_blink_ended = null)
     {
         float blinkTime = 0.35f;
 
         // The object turns off and on every 0.35 s, ending visible at 2.1 s. That is just before
         // the 2.3 s completion timer the callers start.
-        AddGameObject(new DNTimer(() => { obj.SetActive(false); }, blinkTime * 1, 1));
-        AddGameObject(new DNTimer(() => { obj.SetActive(true); }, blinkTime * 2, 1));
-        AddGameObject(new DNTimer(() => { obj.SetActive(false); }, blinkTime * 3, 1));
-        AddGameObject(new DNTimer(() => { obj.SetActive(true); }, blinkTime * 4, 1));
-        AddGameObject(new DNTimer(() => { obj.SetActive(false); }, blinkTime * 5, 1));
+        AddGameObject(new DNTimer(() => { upgradeObject.SetActive(false); }, blinkTime * 1, 1));
+        AddGameObject(new DNTimer(() => { upgradeObject.SetActive(true); }, blinkTime * 2, 1));
+        AddGameObject(new DNTimer(() => { upgradeObject.SetActive(false); }, blinkTime * 3, 1));
+        AddGameObject(new DNTimer(() => { upgradeObject.SetActive(true); }, blinkTime * 4, 1));
+        AddGameObject(new DNTimer(() => { upgradeObject.SetActive(false); }, blinkTime * 5, 1));
         AddGameObject(new DNTimer(() =>
         {
-            obj.SetActive(true);
+            upgradeObject.SetActive(true);
 
             if (on_blink_ended != null)
             {
@@ -2736,10 +2736,10 @@ public class PlayState : DNGameState
         // collider but is checked again on the next call.
         for (int i = disableIterator; i < allObjects.Count - 1; i++)
         {
-            GameObject obj = allObjects[i];
-            if (obj)
+            GameObject towerObject = allObjects[i];
+            if (towerObject)
             {
-                SpriteRenderer spr = obj.GetComponentInChildren<SpriteRenderer>();
+                SpriteRenderer spr = towerObject.GetComponentInChildren<SpriteRenderer>();
                 if (spr)
                 {
                     // An object counts as hidden once the top of its sprite is below the camera's
@@ -2753,9 +2753,9 @@ public class PlayState : DNGameState
                             disableIterator++;
                         }
 
-                        if (obj.GetComponent<PolygonCollider2D>())
+                        if (towerObject.GetComponent<PolygonCollider2D>())
                         {
-                            obj.GetComponent<PolygonCollider2D>().enabled = false;
+                            towerObject.GetComponent<PolygonCollider2D>().enabled = false;
                         }
                     }
                 }
