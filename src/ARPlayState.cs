@@ -450,8 +450,8 @@ public class ARPlayState : DNGameState
         // 0.15, and totalShift keeps the sum for ShiftBack.
         if (topPoint.y > 0.35f)
         {
-            var result = topPoint.y - 0.35f;
-            totalShift += result;
+            var shift = topPoint.y - 0.35f;
+            totalShift += shift;
             for(int i = 0; i < allObjects.Count; ++i)
             {
                 var block = allObjects[i];
@@ -460,7 +460,7 @@ public class ARPlayState : DNGameState
                 block.transform.DOKill();
 
                 block.transform
-                .DOLocalMoveY(block.transform.localPosition.y - result, 0.5f)
+                .DOLocalMoveY(block.transform.localPosition.y - shift, 0.5f)
                 .OnUpdate(() =>
                 {
                     // Runs on every tween frame so visibility and shading follow the block as it
@@ -473,8 +473,8 @@ public class ARPlayState : DNGameState
 
     private void CalcCutting(GameObject shape)
     {
-        float lowestY = -10000;
-        float highestY = 10000;
+        float topY = -10000;
+        float bottomY = 10000;
 
         // A hidden block has no renderers to measure, so it is shown again first; a block that
         // the tower raises back above the cut then stays shown.
@@ -488,20 +488,20 @@ public class ARPlayState : DNGameState
             top = renderer.bounds.extents.y;
             low = -renderer.bounds.extents.y;
 
-            if (top > lowestY)
-                lowestY = top;
-            if (low < highestY)
-                highestY = low;
+            if (top > topY)
+                topY = top;
+            if (low < bottomY)
+                bottomY = low;
         }
 
-        lowestY += shape.transform.localPosition.y;
-        highestY += shape.transform.localPosition.y;
+        topY += shape.transform.localPosition.y;
+        bottomY += shape.transform.localPosition.y;
 
         // A block is deactivated once its extent from the centre, after adding its y, is no longer
         // above 0.
-        shape.SetActive(lowestY > 0);
+        shape.SetActive(topY > 0);
 
-        if (lowestY > 0 && highestY < 0)
+        if (topY > 0 && bottomY < 0)
         {
             //show shading
             foreach (var r in shape.GetComponentsInChildren<Renderer>())
@@ -579,8 +579,8 @@ public class ARPlayState : DNGameState
                 // Allows only one continue per game.
                 wasResurrection = true;
                 
-                var ss = DNStateManager.GetInstance().PushState("prefabs/states/continueforadsstate") as ContinueForAdsState;
-                ss.SetCallBack(Resurrect, ShowLoseAnimation);
+                var continueState = DNStateManager.GetInstance().PushState("prefabs/states/continueforadsstate") as ContinueForAdsState;
+                continueState.SetCallBack(Resurrect, ShowLoseAnimation);
             }
             else
             {
@@ -637,8 +637,8 @@ public class ARPlayState : DNGameState
         // The score labels fade out before the lose screen opens over them.
         DG.Tweening.ShortcutExtensions46.DOFade(scoreLabel, 0, 0.3f);
         DG.Tweening.ShortcutExtensions46.DOFade(scoreLabelShadow, 0, 0.3f);
-        var state = DNStateManager.GetInstance().PushState("prefabs/states/ar_losestate") as ArLoseState;
-        state.InitData(score);
+        var loseState = DNStateManager.GetInstance().PushState("prefabs/states/ar_losestate") as ArLoseState;
+        loseState.InitData(score);
     }
 
     public override void Cleanup()
