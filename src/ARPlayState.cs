@@ -635,8 +635,8 @@ public class ARPlayState : DNGameState
             Debug.LogWarning(e);
         }
         // The score labels fade out before the lose screen opens over them.
-        DG.Tweening.ShortcutExtensions46.DOFade(scoreLabel, 0, 0.3f);
-        DG.Tweening.ShortcutExtensions46.DOFade(scoreLabelShadow, 0, 0.3f);
+        scoreLabel.DOFade(0, 0.3f);
+        scoreLabelShadow.DOFade(0, 0.3f);
         var loseState = DNStateManager.GetInstance().PushState("prefabs/states/ar_losestate") as ArLoseState;
         loseState.InitData(score);
     }
