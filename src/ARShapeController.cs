@@ -135,10 +135,8 @@ public class ARShapeController : MonoBehaviour
             waitTime += Time.fixedDeltaTime;
             timeBeforeCanCheckSleep += Time.fixedDeltaTime;
             //collsion correction
-            ContactPoint[] cPoints = new ContactPoint[10];
             // A collision with no contacts keeps the block from settling in the check below.
-            int number = lastCollision.contacts.Length;
-            cPoints = lastCollision.contacts;
+            int contactCount = lastCollision.contacts.Length;
             //set time correction
             if (waitTime > 5.7f)
             {
@@ -178,7 +176,6 @@ public class ARShapeController : MonoBehaviour
                 float maxDist = 0f;
                 // Both sample lists grow by one entry every step after contact and are never
                 // trimmed.
-                int c = positions.Count;
                 for (int i = 0; i < 6; i++)
                 {
                     // Compares the newest sample with up to six earlier ones; the loop stops early
@@ -206,7 +203,7 @@ public class ARShapeController : MonoBehaviour
                 //check
                 if (maxDist < customLinearSpeedTolerance * correction
                     && maxAngle < customAngularSpeedTolerance * correction
-                    && number > 0)
+                    && contactCount > 0)
                 {
                     // Settled when both the movement and the turning over recent samples fall
                     // below the scaled tolerances.
@@ -229,10 +226,10 @@ public class ARShapeController : MonoBehaviour
         foreach (Collider collider in GetComponentsInChildren<Collider>())
         {
 
-            var t = transform.localPosition;
+            var position = transform.localPosition;
             // Loses when local y minus half the world-space collider height drops under 0.01;
             // returns on the first pass.
-            if ((t.y - bounds.extents.y) < 0.01f)
+            if ((position.y - bounds.extents.y) < 0.01f)
             {
                 ARPlayState.GetInstance().Lose(this);
                 loseShape = true;
