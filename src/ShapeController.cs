@@ -235,7 +235,6 @@ public class ShapeController : MonoBehaviour
 			if (timeBeforeCanCheckSleep > sleepTime)
 			{
 				float biggestDelta = 0;
-				int previousPositionsCount = positions.Count;
 				// Compares the newest pose with up to six earlier ones, so the piece must stay
 				// still for a short window and not just for one step.
 				for (int i = 0; i < 6; i++)
