@@ -39,11 +39,6 @@ public class ArManager : MonoBehaviour
 		return instance;
 	}
 
-	public ArManager()
-	{
-
-	}
-
 	void Awake()
 	{
 		// GetInstance returns null until Awake has run.
@@ -194,12 +189,11 @@ public class ArManager : MonoBehaviour
 	public void RotateTowardCamera(GameObject augmentation)
 	{
 		
-		Vector3 temp = arCamera.transform.position - augmentation.transform.position;
+		Vector3 lookDirection = arCamera.transform.position - augmentation.transform.position;
 		// Zeroing y keeps the look direction horizontal, so the stage does not tip toward the
 		// camera.
-		temp.y = 0; // keep the object res on a horizontal plane
-		Quaternion rot = Quaternion.LookRotation(temp);
-		augmentation.transform.rotation = rot;
+		lookDirection.y = 0; // keep the object res on a horizontal plane
+		augmentation.transform.rotation = Quaternion.LookRotation(lookDirection);
 
 	}
 	
