@@ -5,9 +5,6 @@ public class OutOfBoundsDestructor : MonoBehaviour {
     private Camera cullingCamera;
 
 
-    public OutOfBoundsDestructor() {
-    }
-
     public void Start() {
         body = GetComponent<Rigidbody2D>();
     }
@@ -21,8 +18,7 @@ public class OutOfBoundsDestructor : MonoBehaviour {
     /// </summary>
     private void Update() {
         float height = DNConstants.SCREEN_HEIGHT;
-        Vector3 pos = body.transform.position;
-        float y = pos.y - cullingCamera.transform.localPosition.y;
+        float y = body.transform.position.y - cullingCamera.transform.localPosition.y;
         // Destroys once the object is more than one and a half screen heights below the camera,
         // e.g. height 1000 gives a limit of -1500.
         if(y < -DNConstants.SCREEN_HEIGHT/2f - height) {
