@@ -46,12 +46,12 @@ public class ArLoseState : DNGameState
 	/// </summary>
 	public override bool OnMouseDown(Vector2 pos)
 	{
-        bool ret = base.OnMouseDown(pos);
-        if (!ret)
+        bool handled = base.OnMouseDown(pos);
+        if (!handled)
         {
             DNStateManager.GetInstance().ChangeState(States.AR_PLAY_STATE);
         }
-        return ret;
+        return handled;
 	}
 
 	/// <summary>
@@ -115,8 +115,7 @@ public class ArLoseState : DNGameState
 
             // Only one and two digit best scores get a position; longer ones keep whatever
             // position the panel already has.
-            int length = GameData.GetInstance().GetBestScoreAR().ToString().Length;
-            switch(length)
+            switch(GameData.GetInstance().GetBestScoreAR().ToString().Length)
             {
                 case 1:
                     bestScorePanel.transform.localPosition = new Vector3(60, 0);
