@@ -72,7 +72,7 @@ public class DNStateManager : MonoBehaviour
     void InitCamera()
     {
         camera2D = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>();
-        DNConstants.ASPECT_RATIO = (float)Screen.height / (float)Screen.width;
+        DNConstants.ASPECT_RATIO = (float)Screen.height / Screen.width;
         // The world is 1000 units wide; the height follows the aspect, e.g. 1920x1080 gives ratio
         // 1.778, height 1777.8, ortho size 888.9.
         camera2D.orthographicSize = 1000f * DNConstants.ASPECT_RATIO * 0.5f;

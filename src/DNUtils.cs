@@ -180,9 +180,9 @@ public class DNUtils
     /// </summary>
     public static Color ToUnityColor(uint color)
     {
-        float r = (float)((color & 0xff0000) >> 16) / 255f;
-        float g = (float)((color & 0x00ff00) >> 8) / 255f;
-        float b = (float)((color & 0x0000ff) >> 0) / 255f;
+        float r = ((color & 0xff0000) >> 16) / 255f;
+        float g = ((color & 0x00ff00) >> 8) / 255f;
+        float b = ((color & 0x0000ff) >> 0) / 255f;
 
         return new Color(r, g, b, 1);
     }
