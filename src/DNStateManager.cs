@@ -205,13 +205,13 @@ public class DNStateManager : MonoBehaviour
             top_state.OnPushStateOver();
         }
 
-        // If loading fails, a log is written but obj is null and the next line throws.
-        GameObject obj = Instantiate(Resources.Load(asset_name), Vector3.zero, Quaternion.identity) as GameObject;
-        if (!obj)
+        // If loading fails, a log is written but stateObject is null and the next line throws.
+        GameObject stateObject = Instantiate(Resources.Load(asset_name), Vector3.zero, Quaternion.identity) as GameObject;
+        if (!stateObject)
         {
             Debug.Log("can't create state " + asset_name);
         }
-        DNGameState state = obj.GetComponent<DNGameState>();
+        DNGameState state = stateObject.GetComponent<DNGameState>();
         states.Add(state);
         state.CreateRoot();
         // Each state lives under its own root, which sits under all_states; Clear destroys the
@@ -232,17 +232,17 @@ public class DNStateManager : MonoBehaviour
             top_state.OnPushStateOver();
         }
 
-        GameObject obj = new GameObject();
-        T clazz = obj.AddComponent<T>();
-        states.Add(clazz);
-        clazz.CreateRoot();
-        clazz.GetRoot().transform.parent = statesGameObject.transform;
+        GameObject stateObject = new GameObject();
+        T state = stateObject.AddComponent<T>();
+        states.Add(state);
+        state.CreateRoot();
+        state.GetRoot().transform.parent = statesGameObject.transform;
         // Unlike the prefab version, Init runs before reparenting and no GUI is collected or show
         // tweens run.
-        clazz.Init();
-        clazz.transform.SetParent(clazz.GetRoot().transform);
+        state.Init();
+        state.transform.SetParent(state.GetRoot().transform);
 
-        return clazz;
+        return state;
     }
 
     void InitGui(DNGameState state)
