@@ -101,11 +101,11 @@ public class DNGameState : MonoBehaviour {
         // consumes the touch.
         if (!allButtonsDisabled)
         {
-            foreach (DNGuiObject obj in gui)
+            foreach (DNGuiObject guiObject in gui)
             {
-                if (obj != null)
+                if (guiObject != null)
                 {
-                    bool over = obj.OnMouseDown(pos);
+                    bool over = guiObject.OnMouseDown(pos);
                     if (over)
                     {
                         return true;
@@ -137,11 +137,11 @@ public class DNGameState : MonoBehaviour {
     {
         if (!allButtonsDisabled)
         {
-            foreach (DNGuiObject obj in gui)
+            foreach (DNGuiObject guiObject in gui)
             {
-                if (obj != null)
+                if (guiObject != null)
                 {
-                    bool over = obj.OnMouseMove(pos);
+                    bool over = guiObject.OnMouseMove(pos);
                     if (over)
                     {
                         // Only the first GUI object that reports the pointer over it gets the
@@ -157,11 +157,11 @@ public class DNGameState : MonoBehaviour {
     {
         if (!allButtonsDisabled)
         {
-            foreach (DNGuiObject obj in gui)
+            foreach (DNGuiObject guiObject in gui)
             {
-                if (obj != null)
+                if (guiObject != null)
                 {
-                    if (obj.OnMouseUp(pos))
+                    if (guiObject.OnMouseUp(pos))
                     {
                         return true;
                     }
@@ -196,8 +196,8 @@ public class DNGameState : MonoBehaviour {
 
         for (int i = 0; i < gameObjects.Count; i++)
         {
-            IUpdatable g_o = gameObjects[i];
-            if (g_o == null)
+            IUpdatable updatable = gameObjects[i];
+            if (updatable == null)
             {
                 // Null entries are dropped and the index stepped back so the next entry is not
                 // skipped.
@@ -207,12 +207,12 @@ public class DNGameState : MonoBehaviour {
                 continue;
             }
 
-            g_o.UpdateLogic(dt);
-            if (g_o.IsDead())
+            updatable.UpdateLogic(dt);
+            if (updatable.IsDead())
             {
                 // OnDead runs before removal, and an object that dies during its own update still
                 // had that update.
-                g_o.OnDead();
+                updatable.OnDead();
                 gameObjects.RemoveAt(i);
                 i--;
 
@@ -230,8 +230,8 @@ public class DNGameState : MonoBehaviour {
 
         for (int i = 0; i < gameObjects.Count; i++)
         {
-            IUpdatable g_o = gameObjects[i];
-            if (g_o == null)
+            IUpdatable updatable = gameObjects[i];
+            if (updatable == null)
             {
                 gameObjects.RemoveAt(i);
                 i--;
@@ -239,10 +239,10 @@ public class DNGameState : MonoBehaviour {
                 continue;
             }
 
-            g_o.ForceUpdate(dt);
-            if (g_o.IsDead())
+            updatable.ForceUpdate(dt);
+            if (updatable.IsDead())
             {
-                g_o.OnDead();
+                updatable.OnDead();
                 gameObjects.RemoveAt(i);
                 i--;
 
@@ -251,11 +251,11 @@ public class DNGameState : MonoBehaviour {
         }
     }
 
-    public void AddGameObject(IUpdatable obj)
+    public void AddGameObject(IUpdatable updatable)
     {
-        gameObjects.Add(obj);
+        gameObjects.Add(updatable);
         // Init runs after the object is in the list, so the list already holds it when Init runs.
-        obj.Init();
+        updatable.Init();
     }
 
     public virtual void OnPause() 
