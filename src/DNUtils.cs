@@ -103,17 +103,16 @@ public class DNUtils
     /// </summary>
     public static int GetNumberOfFilesInderectory(string path)
     {
-        int FilesCount = 0;
+        int filesCount = 0;
         DirectoryInfo dir = new DirectoryInfo(path);
-        FileInfo[] smallFile = dir.GetFiles();
-        foreach (FileInfo t in smallFile)
+        foreach (FileInfo file in dir.GetFiles())
         {
-            if (t.Extension != ".meta")
+            if (file.Extension != ".meta")
             {
-                FilesCount = FilesCount + 1;
+                filesCount = filesCount + 1;
             }
         }
-        return FilesCount;
+        return filesCount;
     }
 
     /// <summary>
