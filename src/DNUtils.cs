@@ -49,7 +49,7 @@ public class DNUtils
 
         try
         {
-            go = UnityEngine.Object.Instantiate(original, Vector3.zero, Quaternion.identity) as GameObject;
+            go = UnityEngine.Object.Instantiate(original, Vector3.zero, Quaternion.identity);
 			
 			go.transform.rotation = original.transform.rotation;
 			go.transform.localScale = original.transform.localScale;
