@@ -49,7 +49,7 @@ public class DNUtils
 
         try
         {
-            go = UnityEngine.Object.Instantiate(original, Vector3.zero, Quaternion.identity) as GameObject;
+            go = UnityEngine.Object.Instantiate(original, Vector3.zero, Quaternion.identity);
 			
 			go.transform.rotation = original.transform.rotation;
 			go.transform.localScale = original.transform.localScale;
@@ -103,17 +103,16 @@ public class DNUtils
     /// </summary>
     public static int GetNumberOfFilesInderectory(string path)
     {
-        int FilesCount = 0;
+        int filesCount = 0;
         DirectoryInfo dir = new DirectoryInfo(path);
-        FileInfo[] smallFile = dir.GetFiles();
-        foreach (FileInfo t in smallFile)
+        foreach (FileInfo file in dir.GetFiles())
         {
-            if (t.Extension != ".meta")
+            if (file.Extension != ".meta")
             {
-                FilesCount = FilesCount + 1;
+                filesCount = filesCount + 1;
             }
         }
-        return FilesCount;
+        return filesCount;
     }
 
     /// <summary>
@@ -180,9 +179,9 @@ public class DNUtils
     /// </summary>
     public static Color ToUnityColor(uint color)
     {
-        float r = (float)((color & 0xff0000) >> 16) / 255f;
-        float g = (float)((color & 0x00ff00) >> 8) / 255f;
-        float b = (float)((color & 0x0000ff) >> 0) / 255f;
+        float r = ((color & 0xff0000) >> 16) / 255f;
+        float g = ((color & 0x00ff00) >> 8) / 255f;
+        float b = ((color & 0x0000ff) >> 0) / 255f;
 
         return new Color(r, g, b, 1);
     }
