@@ -99,90 +99,90 @@ public class SelectCharacterState : DNSwipableGameState
 			this.whiteTop.color = DNConstants.NIGHT_COLOR;
 		}
 		this.topBorderY = this.whiteTop.transform.position.y - this.whiteTop.bounds.size.y / 2f;
-		float num = -310f;
-		float num2 = this.topBorderY - 140f;
-		int num3 = Shapes.GetInstantce().specialShapes.Count;
-		int count = Shapes.GetInstantce().specialShapesPaid.Count;
+		float buttonX = -310f;
+		float buttonY = this.topBorderY - 140f;
+		int freeCount = Shapes.GetInstantce().specialShapes.Count;
+		int paidCount = Shapes.GetInstantce().specialShapesPaid.Count;
 		// Counts exclude one free character, which is taken away from both the unlocked total and
 		// the overall total.
 		this.challengesCounter.text = string.Concat(new object[]
 		{
 			GameData.GetInstance().GetCharactersUnlocked() - 1 + GameData.GetInstance().GetPaidCharactersUnlocked(),
 			"/",
-			num3 - 1 + count
+			freeCount - 1 + paidCount
 		});
-		int num4 = 0;
-		for (int i = 0; i < num3 / this.colsCount + 1; i++)
+		int freeIndex = 0;
+		for (int i = 0; i < freeCount / this.colsCount + 1; i++)
 		{
 			for (int j = 0; j < this.colsCount; j++)
 			{
-				if (num4 >= num3)
+				if (freeIndex >= freeCount)
 				{
 					i = 1000;
 					break;
 				}
-				CharacterButton component = DNUtils.CreateResource("character_button").GetComponent<CharacterButton>();
-				component.transform.SetParent(this.balls.transform);
-				component.transform.localPosition = new Vector3(num, num2, 0f);
-				component.SetNumber(num4, false);
-				int tmp = num4;
-				component.SetHandler(delegate()
+				CharacterButton button = DNUtils.CreateResource("character_button").GetComponent<CharacterButton>();
+				button.transform.SetParent(this.balls.transform);
+				button.transform.localPosition = new Vector3(buttonX, buttonY, 0f);
+				button.SetNumber(freeIndex, false);
+				int tmp = freeIndex;
+				button.SetHandler(delegate()
 				{
 					this.OnCharacterTouch(tmp, false);
 				});
-				this.AddGuiObject(component);
-				num4++;
-				this.allButtons.Add(component);
-				num += 310f;
+				this.AddGuiObject(button);
+				freeIndex++;
+				this.allButtons.Add(button);
+				buttonX += 310f;
 			}
-			num = -310f;
-			num2 -= this.iconsDistanceY;
+			buttonX = -310f;
+			buttonY -= this.iconsDistanceY;
 		}
-		// num2 is one row step below the last free row; the paid grid starts 200 lower, and the
+		// buttonY is one row step below the last free row; the paid grid starts 200 lower, and the
 		// divider goes midway between the last free row and the first paid one.
-		this.dottedLine.transform.localPosition = new Vector3(0f, num2 - 100f + this.iconsDistanceY / 2f);
-		int num5 = 0;
-		num2 -= 200f;
-		for (int k = 0; k < count / this.colsCount + 1; k++)
+		this.dottedLine.transform.localPosition = new Vector3(0f, buttonY - 100f + this.iconsDistanceY / 2f);
+		int paidIndex = 0;
+		buttonY -= 200f;
+		for (int k = 0; k < paidCount / this.colsCount + 1; k++)
 		{
 			for (int l = 0; l < this.colsCount; l++)
 			{
-				if (num5 >= count)
+				if (paidIndex >= paidCount)
 				{
 					k = 1000;
 					break;
 				}
-				CharacterButton component2 = DNUtils.CreateResource("character_button").GetComponent<CharacterButton>();
-				component2.transform.SetParent(this.balls.transform);
-				component2.transform.localPosition = new Vector3(num, num2, 0f);
-				component2.SetNumber(num5, true);
-				int tmp = num5;
-				component2.SetHandler(delegate()
+				CharacterButton button = DNUtils.CreateResource("character_button").GetComponent<CharacterButton>();
+				button.transform.SetParent(this.balls.transform);
+				button.transform.localPosition = new Vector3(buttonX, buttonY, 0f);
+				button.SetNumber(paidIndex, true);
+				int tmp = paidIndex;
+				button.SetHandler(delegate()
 				{
 					this.OnCharacterTouch(tmp, true);
 				});
-				this.AddGuiObject(component2);
-				num5++;
-				this.allButtons.Add(component2);
-				num += 310f;
+				this.AddGuiObject(button);
+				paidIndex++;
+				this.allButtons.Add(button);
+				buttonX += 310f;
 			}
-			num = -310f;
-			num2 -= this.iconsDistanceY;
+			buttonX = -310f;
+			buttonY -= this.iconsDistanceY;
 		}
-		int num6 = count / this.colsCount;
-		if (count % this.colsCount != 0)
+		int paidRows = paidCount / this.colsCount;
+		if (paidCount % this.colsCount != 0)
 		{
-			num6++;
+			paidRows++;
 		}
 		// Height of the paid section: a 200 gap plus one row of 310 per paid row, rounded up. It
 		// is added to the scroll limit.
-		this.paidOffset = 200f + (float)num6 * this.iconsDistanceY;
-		this.rowsCount = num3 / this.colsCount;
-		if (num3 % this.colsCount != 0)
+		this.paidOffset = 200f + paidRows * this.iconsDistanceY;
+		this.rowsCount = freeCount / this.colsCount;
+		if (freeCount % this.colsCount != 0)
 		{
 			this.rowsCount++;
 		}
-		this.layerBottomY = ((float)this.rowsCount * this.iconsDistanceY - (this.whiteTop.bounds.min.y - this.whiteBottom.bounds.max.y) + this.paidOffset);
+		this.layerBottomY = (this.rowsCount * this.iconsDistanceY - (this.whiteTop.bounds.min.y - this.whiteBottom.bounds.max.y) + this.paidOffset);
 		this.ShowCharacters();
 		GameData.GetInstance().CheckNewCharacterUnlocked();
 		// Runs one frame with zero time so the stars shop button and the clamps are applied before
@@ -192,17 +192,17 @@ public class SelectCharacterState : DNSwipableGameState
 
 	private void ShowCharacters()
 	{
-		float num;
+		float targetY;
 		if (SelectCharacterState.lastBallsY == -10000f)
 		{
-			num = this.layerTopY;
+			targetY = this.layerTopY;
 		}
 		else
 		{
-			num = SelectCharacterState.lastBallsY;
+			targetY = SelectCharacterState.lastBallsY;
 		}
-		this.balls.transform.position = new Vector3(this.balls.transform.position.x, num - 400f, this.balls.transform.position.z);
-		this.balls.transform.DOLocalMoveY(num, 0.35f, false).OnComplete(delegate()
+		this.balls.transform.position = new Vector3(this.balls.transform.position.x, targetY - 400f, this.balls.transform.position.z);
+		this.balls.transform.DOLocalMoveY(targetY, 0.35f, false).OnComplete(delegate()
 		{
 			this.showing = false;
 		});
@@ -279,7 +279,7 @@ public class SelectCharacterState : DNSwipableGameState
 		{
 			if (this.speedY != 0f)
 			{
-				float num = this.speedY;
+				float oldSpeed = this.speedY;
 				if (this.speedY > 0f)
 				{
 					this.speedY -= dt * this.accelY;
@@ -288,7 +288,7 @@ public class SelectCharacterState : DNSwipableGameState
 				{
 					this.speedY += dt * this.accelY;
 				}
-				if (this.speedY * num < 0f)
+				if (this.speedY * oldSpeed < 0f)
 				{
 					this.speedY = 0f;
 				}
@@ -312,16 +312,16 @@ public class SelectCharacterState : DNSwipableGameState
 		base.OnMouseMove(pos);
 		if (this.scrolling)
 		{
-			float num = this.oldLayerY + pos.y - this.touchPoint;
-			if (num < this.layerTopY)
+			float layerY = this.oldLayerY + pos.y - this.touchPoint;
+			if (layerY < this.layerTopY)
 			{
-				num = this.layerTopY + (num - this.layerTopY) * 0.3f;
+				layerY = this.layerTopY + (layerY - this.layerTopY) * 0.3f;
 			}
-			if (num > this.layerBottomY)
+			if (layerY > this.layerBottomY)
 			{
-				num = this.layerBottomY + (num - this.layerBottomY) * 0.3f;
+				layerY = this.layerBottomY + (layerY - this.layerBottomY) * 0.3f;
 			}
-			this.balls.transform.localPosition = new Vector3(this.balls.transform.localPosition.x, num, this.balls.transform.localPosition.z);
+			this.balls.transform.localPosition = new Vector3(this.balls.transform.localPosition.x, layerY, this.balls.transform.localPosition.z);
 			SelectCharacterState.lastBallsY = this.balls.transform.localPosition.y;
 		}
 	}
@@ -333,15 +333,15 @@ public class SelectCharacterState : DNSwipableGameState
 			this.speedY = this.CalcSpeed().y * 1.5f;
 		}
 		this.scrolling = false;
-		if (this.speedY > 3000f)
+		if (this.speedY > maxSpeed)
 		{
-			this.speedY = 3000f;
+			this.speedY = maxSpeed;
 		}
-		if (this.speedY < -3000f)
+		if (this.speedY < -maxSpeed)
 		{
-			this.speedY = -3000f;
+			this.speedY = -maxSpeed;
 		}
-		if (Mathf.Abs(this.speedY) < 100f)
+		if (Mathf.Abs(this.speedY) < minSpeed)
 		{
 			this.speedY = 0f;
 		}
