@@ -112,67 +112,67 @@ public class SelectChallengeState : DNSwipableGameState
 		// The world Y of the top bar's lower edge; the grid and daily challenges are laid out
 		// downward from here.
 		this.topBorderY = this.whiteTop.transform.position.y - this.whiteTop.bounds.size.y / 2f;
-		float num = -300f;
+		float buttonX = -300f;
 		// First row sits 80 below the top bar plus the daily challenges offset (-330), which
 		// leaves room for the daily block.
-		float num2 = this.topBorderY - 80f + this.daylyChallengesOffsetY;
-		int num3 = new Challenges().all.Length;
+		float buttonY = this.topBorderY - 80f + this.daylyChallengesOffsetY;
+		int challengesCount = new Challenges().all.Length;
 		this.challengesCounter.text = string.Concat(new object[]
 		{
 			GameData.GetInstance().GetChallengesCompleted(),
 			"/",
-			num3
+			challengesCount
 		});
-		int num4 = 0;
+		int index = 0;
 		// The outer bound allows one extra row for a partial last row; setting i to 1000 ends both
 		// loops once every challenge has a button.
-		for (int i = 0; i < num3 / this.colsCount + 1; i++)
+		for (int i = 0; i < challengesCount / this.colsCount + 1; i++)
 		{
 			for (int j = 0; j < this.colsCount; j++)
 			{
-				if (num4 >= num3)
+				if (index >= challengesCount)
 				{
 					i = 1000;
 					break;
 				}
-				ChallengeButton component = DNUtils.CreateResource("challenge_button").GetComponent<ChallengeButton>();
-				component.SetNumber(num4, false);
-				component.transform.SetParent(this.balls.transform);
-				component.transform.localPosition = new Vector3(num, num2, 0f);
-				component.RunShowWithAlphaAnim(0f);
+				ChallengeButton button = DNUtils.CreateResource("challenge_button").GetComponent<ChallengeButton>();
+				button.SetNumber(index, false);
+				button.transform.SetParent(this.balls.transform);
+				button.transform.localPosition = new Vector3(buttonX, buttonY, 0f);
+				button.RunShowWithAlphaAnim(0f);
 				// Copies the index so each handler keeps its own number rather than sharing the
 				// loop variable.
-				int tmp = num4;
-				component.SetHandler(delegate()
+				int tmp = index;
+				button.SetHandler(delegate()
 				{
 					this.OnChallengeTouch(tmp);
 				});
-				this.AddGuiObject(component);
-				component.SetCompletedStatus(GameData.GetInstance().IsChallengeCompleted(num4, ChallengeType.normal));
-				this.allButtons.Add(component);
-				num4++;
-				num += 300f;
+				this.AddGuiObject(button);
+				button.SetCompletedStatus(GameData.GetInstance().IsChallengeCompleted(index, ChallengeType.normal));
+				this.allButtons.Add(button);
+				index++;
+				buttonX += 300f;
 			}
-			num = -300f;
-			num2 -= this.iconsDistanceY;
+			buttonX = -300f;
+			buttonY -= this.iconsDistanceY;
 			// After every full group of 12 challenges (four rows) an extra gap of 0.35 of a row is
 			// added, e.g. 70 when the row spacing is 200.
-			if (num4 % 12 == 0)
+			if (index % 12 == 0)
 			{
-				num2 -= this.iconsDistanceY * 0.35f;
+				buttonY -= this.iconsDistanceY * 0.35f;
 			}
 		}
 		this.UpdateButtonsToSpecial();
 		// Rounds up, so 10 challenges give 4 rows.
-		this.rowsCount = num3 / this.colsCount;
-		if (num3 % this.colsCount != 0)
+		this.rowsCount = challengesCount / this.colsCount;
+		if (challengesCount % this.colsCount != 0)
 		{
 			this.rowsCount++;
 		}
 		// Scroll limit is the total grid height, including one 0.35-row gap per four rows, minus
 		// the visible space between the bars. The daily offset is subtracted too, so the limit
 		// grows by 330.
-		this.layerBottomY = ((float)this.rowsCount * this.iconsDistanceY + (float)this.rowsCount * this.iconsDistanceY * 0.35f / 4f - (this.whiteTop.bounds.min.y - this.whiteBottom.bounds.max.y) - this.daylyChallengesOffsetY);
+		this.layerBottomY = (this.rowsCount * this.iconsDistanceY + this.rowsCount * this.iconsDistanceY * 0.35f / 4f - (this.whiteTop.bounds.min.y - this.whiteBottom.bounds.max.y) - this.daylyChallengesOffsetY);
 		this.daylyChallengesHeader.text = DNStringManager.GetInstance().GetString("DAYLI_CHALLENGES");
 		float x = this.daylyChallengesHeader.GetComponent<Renderer>().bounds.size.x;
 		// Shrinks the header evenly so it is never wider than 850 units.
@@ -194,7 +194,7 @@ public class SelectChallengeState : DNSwipableGameState
 			this.AddGuiObject(challengeButton);
 			challengeButton.SetCompletedStatus(GameData.GetInstance().IsDaylyChallengeCompleted(k));
 			// This count is not read after the grid loop.
-			num4++;
+			index++;
 			challengeButton.SetLocked(!GameData.GetInstance().IsDaylyChallengesAvailable());
 		}
 		this.daylyChallengesTimer.text = GameData.GetInstance().GetTimeBeforeDaylyChallenges();
@@ -219,27 +219,26 @@ public class SelectChallengeState : DNSwipableGameState
 
 	private void ShowChallenges()
 	{
-		float num;
+		float targetY;
 		// On first visit the grid scrolls to the row holding the first unfinished challenge. For
 		// example, challenge 7 is in row 2, giving -40 + 400 + 35 + 100 = 495.
 		if (SelectChallengeState.lastBallsY == -10000f)
 		{
-			int num2 = GameData.GetInstance().GetFirstUncompletedChallenge();
-			int num3 = num2 / 3;
-			num = this.layerTopY + (float)num3 * this.iconsDistanceY + (float)num3 * this.iconsDistanceY * 0.35f / 4f + 100f;
-			if (num3 == 0)
+			int row = GameData.GetInstance().GetFirstUncompletedChallenge() / this.colsCount;
+			targetY = this.layerTopY + row * this.iconsDistanceY + row * this.iconsDistanceY * 0.35f / 4f + 100f;
+			if (row == 0)
 			{
-				num -= 100f;
+				targetY -= 100f;
 			}
 		}
 		else
 		{
-			num = SelectChallengeState.lastBallsY;
+			targetY = SelectChallengeState.lastBallsY;
 		}
 		// The grid starts 400 below its target and slides up in 0.35 seconds; flicks and edge
 		// clamps wait until the slide ends or a touch stops it.
-		this.balls.transform.position = new Vector3(this.balls.transform.position.x, num - 400f, this.balls.transform.position.z);
-		this.balls.transform.DOLocalMoveY(num, 0.35f, false).OnComplete(delegate()
+		this.balls.transform.position = new Vector3(this.balls.transform.position.x, targetY - 400f, this.balls.transform.position.z);
+		this.balls.transform.DOLocalMoveY(targetY, 0.35f, false).OnComplete(delegate()
 		{
 			this.showing = false;
 		});
@@ -305,7 +304,7 @@ public class SelectChallengeState : DNSwipableGameState
 		{
 			if (this.speedY != 0f)
 			{
-				float num = this.speedY;
+				float oldSpeed = this.speedY;
 				if (this.speedY > 0f)
 				{
 					this.speedY -= dt * this.accelY;
@@ -316,7 +315,7 @@ public class SelectChallengeState : DNSwipableGameState
 				}
 				// A sign change means the slowdown went past zero, so the grid stops instead of
 				// drifting back.
-				if (this.speedY * num < 0f)
+				if (this.speedY * oldSpeed < 0f)
 				{
 					this.speedY = 0f;
 				}
@@ -341,18 +340,18 @@ public class SelectChallengeState : DNSwipableGameState
 		base.OnMouseMove(pos);
 		if (this.scrolling)
 		{
-			float num = this.oldLayerY + pos.y - this.touchPoint;
-			if (num < this.layerTopY)
+			float layerY = this.oldLayerY + pos.y - this.touchPoint;
+			if (layerY < this.layerTopY)
 			{
 				// Dragging past an edge moves at 30% of the finger speed, giving a rubber-band
 				// feel.
-				num = this.layerTopY + (num - this.layerTopY) * 0.3f;
+				layerY = this.layerTopY + (layerY - this.layerTopY) * 0.3f;
 			}
-			if (num > this.layerBottomY)
+			if (layerY > this.layerBottomY)
 			{
-				num = this.layerBottomY + (num - this.layerBottomY) * 0.3f;
+				layerY = this.layerBottomY + (layerY - this.layerBottomY) * 0.3f;
 			}
-			this.balls.transform.localPosition = new Vector3(this.balls.transform.localPosition.x, num, this.balls.transform.localPosition.z);
+			this.balls.transform.localPosition = new Vector3(this.balls.transform.localPosition.x, layerY, this.balls.transform.localPosition.z);
 			lastBallsY = balls.transform.localPosition.y;
 		}
 	}
@@ -366,15 +365,15 @@ public class SelectChallengeState : DNSwipableGameState
 			this.speedY = this.CalcSpeed().y * 1.5f;
 		}
 		this.scrolling = false;
-		if (this.speedY > 3000f)
+		if (this.speedY > maxSpeed)
 		{
-			this.speedY = 3000f;
+			this.speedY = maxSpeed;
 		}
-		if (this.speedY < -3000f)
+		if (this.speedY < -maxSpeed)
 		{
-			this.speedY = -3000f;
+			this.speedY = -maxSpeed;
 		}
-		if (Mathf.Abs(this.speedY) < 100f)
+		if (Mathf.Abs(this.speedY) < minSpeed)
 		{
 			this.speedY = 0f;
 		}
@@ -430,8 +429,8 @@ public class SelectChallengeState : DNSwipableGameState
 			this.dailyChallengeButtons[i].SetLocked(false);
 			// Each button grows to 1.1 and then settles at 0.8, with a 0.25 second stagger between
 			// buttons.
-			this.dailyChallengeButtons[i].transform.DOScale(1.1f, 0.2f).SetDelay(0f + (float)i * 0.25f);
-			this.dailyChallengeButtons[i].transform.DOScale(0.8f, 0.2f).SetDelay(0.2f + (float)i * 0.25f);
+			this.dailyChallengeButtons[i].transform.DOScale(1.1f, 0.2f).SetDelay(0f + i * 0.25f);
+			this.dailyChallengeButtons[i].transform.DOScale(0.8f, 0.2f).SetDelay(0.2f + i * 0.25f);
 		}
 	}
 
