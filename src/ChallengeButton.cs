@@ -168,14 +168,14 @@ public class ChallengeButton : DNButtonBase
 		}
 		// Half-extents of the hit box: world sprite bounds times hit zone scale, halved because
 		// the box is centred on the button position.
-		float num = icon.bounds.size.x * hitZoneScaleX * 0.5f;
-		float num2 = icon.bounds.size.y * hitZoneScaleY * 0.5f;
-		return pos.x > base.transform.position.x - num && pos.x < base.transform.position.x + num && pos.y > base.transform.position.y - num2 && pos.y < base.transform.position.y + num2;
+		float rectX = icon.bounds.size.x * hitZoneScaleX * 0.5f;
+		float rectY = icon.bounds.size.y * hitZoneScaleY * 0.5f;
+		return pos.x > base.transform.position.x - rectX && pos.x < base.transform.position.x + rectX && pos.y > base.transform.position.y - rectY && pos.y < base.transform.position.y + rectY;
 	}
 
 	public override void RunShowWithAlphaAnim(float delay = 0f)
 	{
-		if ((bool)icon)
+		if (icon)
 		{
 			// Alpha is zeroed first so the fade always starts from fully transparent.
 			completeMark.color = new Color(completeMark.color.r, completeMark.color.g, completeMark.color.b, 0f);
@@ -187,7 +187,7 @@ public class ChallengeButton : DNButtonBase
 
 	public override void RunHideWithAlphaAnim(float delay = 0f)
 	{
-		if ((bool)icon)
+		if (icon)
 		{
 			completeMark.DOFade(0f, 0.3f).SetDelay(delay + 0.1f);
 			icon.DOFade(0f, 0.3f).SetDelay(delay + 0.1f);
