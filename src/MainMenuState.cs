@@ -209,12 +209,12 @@ public class MainMenuState : DNGameState {
 
         // A raycast into the UI EventSystem at the raw mouse position; any hit means the tap
         // landed on a UI element, so no run starts.
-        PointerEventData pe = new PointerEventData(EventSystem.current);
-        pe.pointerId = -1;
-        pe.position = Input.mousePosition;
-        List<RaycastResult> ll = new List<RaycastResult>();
-        EventSystem.current.RaycastAll(pe, ll);
-        if (ll.Count > 0) {
+        PointerEventData pointerData = new PointerEventData(EventSystem.current);
+        pointerData.pointerId = -1;
+        pointerData.position = Input.mousePosition;
+        List<RaycastResult> hits = new List<RaycastResult>();
+        EventSystem.current.RaycastAll(pointerData, hits);
+        if (hits.Count > 0) {
             return true;
         }
 
@@ -255,11 +255,11 @@ public class MainMenuState : DNGameState {
 
     void OnChangeNightMode() {
         // Only objects with a Canvas have their children repainted.
-        if ((bool)GetComponent<Canvas>()) {
+        if (GetComponent<Canvas>()) {
             RunPainter(this.transform);
         }
 
-        if ((bool)PlayState.GetInstance().GetComponent<Canvas>()) {
+        if (PlayState.GetInstance().GetComponent<Canvas>()) {
             RunPainter(PlayState.GetInstance().transform);
         }
 
@@ -285,9 +285,9 @@ public class MainMenuState : DNGameState {
                 foreach (NightModePainter painter in painters) {
                     painter.Run();
                 }
-                NightModeSpriteChanger[] painters2 = child.GetComponents<NightModeSpriteChanger>();
-                foreach (NightModeSpriteChanger painter in painters2) {
-                    painter.Run();
+                NightModeSpriteChanger[] spriteChangers = child.GetComponents<NightModeSpriteChanger>();
+                foreach (NightModeSpriteChanger changer in spriteChangers) {
+                    changer.Run();
                 }
 
                 RunPainter(child.transform);
