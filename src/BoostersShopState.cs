@@ -28,12 +28,12 @@ public class BoostersShopState : DNGameState
     public override void Init()
     {
         // Finds the label named characters_label anywhere under this state and sets its text.
-        foreach (var x in GetComponentsInChildren<Transform>())
+        foreach (var child in GetComponentsInChildren<Transform>())
         {
-            Debug.Log("工具=" + x.name);
-            if (x.name == "characters_label")
+            Debug.Log("工具=" + child.name);
+            if (child.name == "characters_label")
             {
-                x.GetComponent<Text>().text = "道具";
+                child.GetComponent<Text>().text = "道具";
             }
         }
 
@@ -69,7 +69,7 @@ public class BoostersShopState : DNGameState
             // Booster counts are passed to AddBoosters positionally; the drop booster is the
             // second argument.
             GameData.GetInstance().AddBoosters(0, 1, 0);
-            GameData.GetInstance().AddCoins(-30);
+            GameData.GetInstance().AddCoins(-DROP_COST);
             DNSoundManager.GetInstance().PlaySound("buy_upgrade", 1);
             // The coins are already taken away, so the start value adds the cost back so the
             // counter animates downward.
@@ -89,7 +89,7 @@ public class BoostersShopState : DNGameState
         if (GameData.GetInstance().GetCoins() >= ROTATE_COST)
         {
             GameData.GetInstance().AddBoosters(0, 0, 1);
-            GameData.GetInstance().AddCoins(-50);
+            GameData.GetInstance().AddCoins(-ROTATE_COST);
             DNSoundManager.GetInstance().PlaySound("buy_upgrade", 1);
             AnimateCoinsTo(GameData.GetInstance().GetCoins() + ROTATE_COST, GameData.GetInstance().GetCoins());
             UpdateCount();
@@ -107,7 +107,7 @@ public class BoostersShopState : DNGameState
         {
             // The rainbow booster is the first argument and the rotate booster is the third.
             GameData.GetInstance().AddBoosters(1, 0, 0);
-            GameData.GetInstance().AddCoins(-80);
+            GameData.GetInstance().AddCoins(-RAINBOW_COST);
             DNSoundManager.GetInstance().PlaySound("buy_upgrade", 1);
             AnimateCoinsTo(GameData.GetInstance().GetCoins() + RAINBOW_COST, GameData.GetInstance().GetCoins());
             UpdateCount();
@@ -171,8 +171,8 @@ public class BoostersShopState : DNGameState
     {
         // The toast goes through the Android Java bridge and must be posted to the UI thread. It
         // works only on an Android device.
-        AndroidJavaClass ajc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = ajc.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaClass Toast = new AndroidJavaClass("android.widget.Toast");
         AndroidJavaObject context = activity.Call<AndroidJavaObject>("getApplicationContext");
         activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
