@@ -39,8 +39,8 @@ public class LoseState : DNGameState
 			Debug.LogError("这里先判断是否展示视频按钮=LoseState"+transform.name);
 			rewardedValue = coins_made;
 			doubleRewardButton.gameObject.SetActive(true);
-			Transform[] components = doubleRewardButton.GetComponentsInChildren<Transform>();
-			foreach (Transform item in components)
+			Transform[] children = doubleRewardButton.GetComponentsInChildren<Transform>();
+			foreach (Transform item in children)
 			{
 				Debug.Log("视频按钮="+item.name);
 				if (item.name == "text_double")
@@ -63,11 +63,11 @@ public class LoseState : DNGameState
 			
 		// OnEndGame runs before the best score is read, so the label shows the best score after
 		// this game is recorded.
-		bool bestScore = GameData.GetInstance().OnEndGame(score);
+		bool newBest = GameData.GetInstance().OnEndGame(score);
 		scoreLabel.text = score.ToString();
 		bestScoreLabel.text = GameData.GetInstance().GetBestScore().ToString();
 
-		if (bestScore)
+		if (newBest)
 		{
 			bestScoreRibbon.gameObject.SetActive(true);
 			bestScoreLabel.gameObject.SetActive(false);
@@ -119,13 +119,13 @@ public class LoseState : DNGameState
 
 	public override bool OnMouseDown(Vector2 pos)
 	{
-		bool b = base.OnMouseDown(pos);
+		bool handled = base.OnMouseDown(pos);
 
-		if (!b)
+		if (!handled)
 		{
 			OnRestartTouch();
 		}
-		return b;
+		return handled;
 	}
 
 	void OnLeaderboardTouch()

@@ -8,12 +8,12 @@ public class TapToContinueState : DNGameState
 {
     public override bool OnMouseDown(Vector2 pos)
     {
-        bool b = base.OnMouseDown(pos);
-        if (!b)
+        bool handled = base.OnMouseDown(pos);
+        if (!handled)
         {
             OnAndroidBackTouch();
         }
-        return b;
+        return handled;
     }
 
     public override void OnAndroidBackTouch()
