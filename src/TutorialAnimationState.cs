@@ -41,12 +41,12 @@ public class TutorialAnimationState : DNGameState
     private void ShowMoveLeftAnimation()
     {
         float fadeTime = 0.3f;
-        float wait1 = 0.6f;
-        float wait2 = 0.6f;
-        float wait3 = 1.2f;
-        float wait4 = 1.9f;
-        float wait5 = 2.8f;
-        float wait6 = 4.5f;
+        float swipeTime = 0.6f;
+        float firstSwipeDelay = 0.6f;
+        float secondSwipeDelay = 1.2f;
+        float thirdSwipeDelay = 1.9f;
+        float dropDelay = 2.8f;
+        float endTime = 4.5f;
 
         hand.transform.localPosition = new Vector3(230.0f, -300.0f);
         hand.color = new Color(hand.color.r, hand.color.g, hand.color.b, 0.0f);
@@ -67,22 +67,22 @@ public class TutorialAnimationState : DNGameState
         }
 
         // Swipes start at 0.6 s, 1.2 s and 1.9 s and each lasts 0.6 s, so they never overlap.
-        hand.transform.DOLocalMoveX(30.0f, wait1).SetDelay(wait2);
-        shape.transform.DOLocalMoveX(-200.0f, wait1).SetDelay(wait2);
-        hand.transform.DOLocalMoveX(380.0f, wait1).SetDelay(wait3);
-        shape.transform.DOLocalMoveX(150.0f, wait1).SetDelay(wait3);
-        hand.transform.DOLocalMoveX(130.0f, wait1).SetDelay(wait4);
-        shape.transform.DOLocalMoveX(-100.0f, wait1).SetDelay(wait4);
-        hand.transform.DOScale(1.43f, fadeTime).SetDelay(wait5);
+        hand.transform.DOLocalMoveX(30.0f, swipeTime).SetDelay(firstSwipeDelay);
+        shape.transform.DOLocalMoveX(-200.0f, swipeTime).SetDelay(firstSwipeDelay);
+        hand.transform.DOLocalMoveX(380.0f, swipeTime).SetDelay(secondSwipeDelay);
+        shape.transform.DOLocalMoveX(150.0f, swipeTime).SetDelay(secondSwipeDelay);
+        hand.transform.DOLocalMoveX(130.0f, swipeTime).SetDelay(thirdSwipeDelay);
+        shape.transform.DOLocalMoveX(-100.0f, swipeTime).SetDelay(thirdSwipeDelay);
+        hand.transform.DOScale(1.43f, fadeTime).SetDelay(dropDelay);
         // Fade-out starts at 3.9 s and ends by 4.2 s.
-        hand.DOFade(0.0f, fadeTime).SetEase(Ease.Linear).SetDelay(wait6 - 0.6f);
-        shape.DOFade(0.0f, fadeTime).SetEase(Ease.Linear).SetDelay(wait6 - 0.6f);
+        hand.DOFade(0.0f, fadeTime).SetEase(Ease.Linear).SetDelay(endTime - 0.6f);
+        shape.DOFade(0.0f, fadeTime).SetEase(Ease.Linear).SetDelay(endTime - 0.6f);
         // At 2.8 s the shape drops to -394 while the hand grows.
-        shape.transform.DOLocalMoveY(-394.0f, 0.5f).SetDelay(wait5).SetEase(Ease.Linear);
+        shape.transform.DOLocalMoveY(-394.0f, 0.5f).SetDelay(dropDelay).SetEase(Ease.Linear);
         
 
         // Repeats forever; each run starts 6 s after the previous one (4.5 + 1.5).
-        AddGameObject(new DNTimer(ShowMoveLeftAnimation, wait6 + 1.5f, 1));
+        AddGameObject(new DNTimer(ShowMoveLeftAnimation, endTime + 1.5f, 1));
     }
 
     public override bool OnMouseDown(Vector2 pos)
