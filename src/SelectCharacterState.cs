@@ -80,9 +80,9 @@ public class SelectCharacterState : DNSwipableGameState
 	public override void Init()
 	{
 		SelectCharacterState.instance = this;
-		foreach (Transform transform in base.transform.GetComponentsInChildren<Transform>())
+		foreach (Transform child in base.transform.GetComponentsInChildren<Transform>())
 		{
-			Debug.Log("角色=" + transform.name);
+			Debug.Log("角色=" + child.name);
 		}
 		this.coins.text = GameData.GetInstance().GetCoins().ToString();
 		this.buttonBack.SetHandler(new Action(this.OnBackTouch));
@@ -232,7 +232,7 @@ public class SelectCharacterState : DNSwipableGameState
 			if (GameData.GetInstance().IsCharacterUnlocked(id, paid))
 			{
 				this.SelectCharacter(id, paid);
-				StatisticsManager.GetInstance().Report("manual select character", (long)id);
+				StatisticsManager.GetInstance().Report("manual select character", id);
 			}
 			else if (GameData.GetInstance().GetCoins() >= 100)
 			{
@@ -252,7 +252,7 @@ public class SelectCharacterState : DNSwipableGameState
 		else if (GameData.GetInstance().IsCharacterUnlocked(id, paid))
 		{
 			this.SelectCharacter(id, paid);
-			StatisticsManager.GetInstance().Report("manual select character", (long)id);
+			StatisticsManager.GetInstance().Report("manual select character", id);
 		}
 		else
 		{
