@@ -174,11 +174,11 @@ public class SelectChallengeState : DNSwipableGameState
 		// grows by 330.
 		this.layerBottomY = (this.rowsCount * this.iconsDistanceY + this.rowsCount * this.iconsDistanceY * 0.35f / 4f - (this.whiteTop.bounds.min.y - this.whiteBottom.bounds.max.y) - this.daylyChallengesOffsetY);
 		this.daylyChallengesHeader.text = DNStringManager.GetInstance().GetString("DAYLI_CHALLENGES");
-		float x = this.daylyChallengesHeader.GetComponent<Renderer>().bounds.size.x;
+		float headerWidth = this.daylyChallengesHeader.GetComponent<Renderer>().bounds.size.x;
 		// Shrinks the header evenly so it is never wider than 850 units.
-		if (x > 850f)
+		if (headerWidth > 850f)
 		{
-			this.daylyChallengesHeader.transform.localScale = Vector3.one * (850f / x);
+			this.daylyChallengesHeader.transform.localScale = Vector3.one * (850f / headerWidth);
 		}
 		this.dailyChallengesGO.transform.localPosition = new Vector3(0f, this.topBorderY - 140f);
 		for (int k = 0; k < 3; k++)
