@@ -14,13 +14,13 @@ public class BestScorePlaneController : MonoBehaviour
 	private void Start()
 	{
 		gameCamera = PlayState.GetInstance().GetGameCamera();
-		float num = 450f;
+		float maxWidth = 450f;
 		text.text = DNStringManager.GetInstance().GetString("NEW_BEST_SCORE");
 		// Shrinks text wider than 450 to fit, e.g. a width of 600 gives scale 0.75.
-		if (text.preferredWidth > num)
+		if (text.preferredWidth > maxWidth)
 		{
-			float num2 = num / text.preferredWidth;
-			text.transform.localScale = new Vector3(num2, num2);
+			float scale = maxWidth / text.preferredWidth;
+			text.transform.localScale = new Vector3(scale, scale);
 		}
 	}
 
