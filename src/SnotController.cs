@@ -18,14 +18,14 @@ public class SnotController : MonoBehaviour
 		// The strand's size, start delay and length are randomised so that several of them do not
 		// move in step.
 		transform.localScale = Vector3.one*Random.Range(0.2f, 0.8f);
-		float rand = Random.Range(0f, 1f);
+		float delay = Random.Range(0f, 1f);
 		float duration = 4;
 		float move = Random.Range(100f, 200f);
-		circle.transform.DOLocalMoveY(-move, duration).SetDelay(rand);
+		circle.transform.DOLocalMoveY(-move, duration).SetDelay(delay);
 		// Stretching the body by move/64 while moving it down by half of move keeps its top in
 		// place and its bottom at the circle. This assumes the body is 64 units tall at scale 1.
-		body.transform.DOScaleY(move/64f, duration).SetDelay(rand);
-		body.transform.DOLocalMoveY(-move/2, duration).SetDelay(rand);
+		body.transform.DOScaleY(move/64f, duration).SetDelay(delay);
+		body.transform.DOLocalMoveY(-move/2, duration).SetDelay(delay);
 	}
 
 }
