@@ -96,12 +96,12 @@ public static class ShapePrefabs
 
     static List<GameObject> Load(params string[] names)
     {
-        List<GameObject> list = new List<GameObject>();
+        List<GameObject> prefabs = new List<GameObject>();
         foreach (string name in names)
         {
-            list.Add((GameObject)Resources.Load("prefabs/" + name));
+            prefabs.Add((GameObject)Resources.Load("prefabs/" + name));
         }
-        return list;
+        return prefabs;
     }
 
     /// <summary>
