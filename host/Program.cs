@@ -68,7 +68,7 @@ public class Host
     /// <summary>The objects the game finds in its scene, wired as the inspector would.</summary>
     private void BuildScene()
     {
-        Camera main = SceneObject<Camera>("Main Camera", c => c.gameObject.tag = "MainCamera");
+        SceneObject<Camera>("Main Camera", c => c.gameObject.tag = "MainCamera");
         Camera game = SceneObject<Camera>("GameCamera");
         Camera clear = SceneObject<Camera>("ClearCamera");
         SceneObject<DNSoundManager>("SoundManager");
