@@ -140,22 +140,22 @@ public class Host
     /// <summary>Runs one typed command and returns what it prints.</summary>
     public string Execute(string line)
     {
-        string[] p = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (p.Length == 0)
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
         {
             return "";
         }
-        float F(int i) => float.Parse(p[i], CultureInfo.InvariantCulture);
-        switch (p[0])
+        float Number(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
+        switch (words[0])
         {
             case "wait":
-                Frames((int)Math.Round(F(1) / FrameTime));
+                Frames((int)Math.Round(Number(1) / FrameTime));
                 return "";
             case "tap":
                 Vector3 at;
-                if (p.Length == 3 && float.TryParse(p[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float tx))
+                if (words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float tx))
                 {
-                    at = new Vector3(tx, F(2));
+                    at = new Vector3(tx, Number(2));
                 }
                 else
                 {
@@ -172,9 +172,9 @@ public class Host
             case "drag":
                 for (int i = 0; i <= 10; i++)
                 {
-                    Press(F(1) + (F(3) - F(1)) * i / 10f, F(2) + (F(4) - F(2)) * i / 10f, true);
+                    Press(Number(1) + (Number(3) - Number(1)) * i / 10f, Number(2) + (Number(4) - Number(2)) * i / 10f, true);
                 }
-                Press(F(3), F(4), false);
+                Press(Number(3), Number(4), false);
                 return "";
             case "back":
                 Key("escape");
@@ -182,7 +182,7 @@ public class Host
             case "screen":
                 return DescribeScreen();
             default:
-                return "unknown command: " + p[0] + " (wait S, tap NAME, tap X Y, drag X1 Y1 X2 Y2, back, screen, quit)\n";
+                return "unknown command: " + words[0] + " (wait S, tap NAME, tap X Y, drag X1 Y1 X2 Y2, back, screen, quit)\n";
         }
     }
 
