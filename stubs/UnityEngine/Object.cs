@@ -361,9 +361,9 @@ namespace UnityEngine
                 copy.name = srcRoot.name + "(Clone)";
                 foreach (KeyValuePair<Object, Object> pair in map)
                 {
-                    if (pair.Key is Component sc)
+                    if (pair.Key is Component source)
                     {
-                        CopyFields(sc, (Component)pair.Value, map);
+                        CopyFields(source, (Component)pair.Value, map);
                     }
                 }
                 if (parent != null)
@@ -376,15 +376,15 @@ namespace UnityEngine
                 }
                 return original is GameObject ? copy : map[original];
             }
-            Object plain = original is Material m ? new Material(m) : (Object)CloneMember(original);
+            Object plain = original is Material m ? new Material(m) : (Object)MemberwiseCopy(original);
             plain.name = original.name + "(Clone)";
             return plain;
         }
 
-        private static object CloneMember(Object o)
+        private static object MemberwiseCopy(Object o)
         {
-            MethodInfo mc = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-            return mc.Invoke(o, null);
+            MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+            return memberwiseClone.Invoke(o, null);
         }
 
         private static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
@@ -401,14 +401,14 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Component nc = (Component)Activator.CreateInstance(c.GetType(), true);
-                dst.AttachComponent(nc);
-                map[c] = nc;
+                Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                dst.AttachComponent(copy);
+                map[c] = copy;
             }
             foreach (Transform child in src.transform.children)
             {
-                GameObject cc = CloneTree(child.gameObject, map);
-                cc.transform.SetParent(dst.transform, false);
+                GameObject childCopy = CloneTree(child.gameObject, map);
+                childCopy.transform.SetParent(dst.transform, false);
             }
             return dst;
         }
@@ -445,12 +445,12 @@ namespace UnityEngine
                     f.SetValue(dst, CopyValue(f.GetValue(src), map));
                 }
             }
-            if (src is Transform st)
+            if (src is Transform srcTransform)
             {
-                Transform dt = (Transform)dst;
-                dt.m_localPosition = st.m_localPosition;
-                dt.m_localRotation = st.m_localRotation;
-                dt.m_localScale = st.m_localScale;
+                Transform dstTransform = (Transform)dst;
+                dstTransform.m_localPosition = srcTransform.m_localPosition;
+                dstTransform.m_localRotation = srcTransform.m_localRotation;
+                dstTransform.m_localScale = srcTransform.m_localScale;
             }
         }
 
