@@ -124,10 +124,10 @@ namespace UnityEngine
             rb.transform.position += (Vector3)move;
             foreach (Collider2D other in all)
             {
-                Rigidbody2D ob = Body<Rigidbody2D>(other);
+                Rigidbody2D otherBody = Body<Rigidbody2D>(other);
                 Bounds a = Box(own), b = Box(other);
                 // A dynamic body above this one moves out of it itself.
-                if (other.isTrigger || ob == rb || ob != null && ob.bodyType == RigidbodyType2D.Dynamic && b.center.y > a.center.y)
+                if (other.isTrigger || otherBody == rb || otherBody != null && otherBody.bodyType == RigidbodyType2D.Dynamic && b.center.y > a.center.y)
                 {
                     continue;
                 }
@@ -140,9 +140,9 @@ namespace UnityEngine
                 // The side it came from decides the axis; an overlap it did not move into is left by the shortest way.
                 bool above = a.min.y - move.y >= b.max.y - Skin, below = a.max.y - move.y <= b.min.y + Skin;
                 bool right = a.min.x - move.x >= b.max.x - Skin, left = a.max.x - move.x <= b.min.x + Skin;
-                PhysicsMaterial2D ma = Material(own), mb = Material(other);
-                float e = Math.Max(ma == null ? 0 : ma.bounciness, mb == null ? 0 : mb.bounciness);
-                float mu = (float)Math.Sqrt((ma == null ? 0.4f : ma.friction) * (mb == null ? 0.4f : mb.friction));
+                PhysicsMaterial2D ownMaterial = Material(own), otherMaterial = Material(other);
+                float e = Math.Max(ownMaterial == null ? 0 : ownMaterial.bounciness, otherMaterial == null ? 0 : otherMaterial.bounciness);
+                float mu = (float)Math.Sqrt((ownMaterial == null ? 0.4f : ownMaterial.friction) * (otherMaterial == null ? 0.4f : otherMaterial.friction));
                 float rest = 2 * (gravity * rb.gravityScale).magnitude * dt;
                 Vector2 v = rb.velocity;
                 Vector3 p = rb.transform.position;
