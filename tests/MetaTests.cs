@@ -54,7 +54,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void Job9_BoostersShopSellsForStarsSavesCountsAndToastsWhenShort()
+    public void BoostersShopSellsForStarsSavesCountsAndToastsWhenShort()
     {
         using (GameSession game = Menu(150))
         {
@@ -74,7 +74,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void Job12_CharacterListSelectsAndSellsAPaidCharacterForExactly100Stars()
+    public void CharacterListSelectsAndSellsAPaidCharacterForExactly100Stars()
     {
         using (GameSession game = Menu(79))
         {
@@ -103,7 +103,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void Job13_LockedFreeCharacterShowsItsConditionAndProgress()
+    public void LockedFreeCharacterShowsItsConditionAndProgress()
     {
         using (GameSession game = Menu())
         {
@@ -120,7 +120,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void Job14_UnlockedCharacterIsPlayedAndTheNextUnlockFollows()
+    public void UnlockedCharacterIsPlayedAndTheNextUnlockFollows()
     {
         using (GameSession game = Menu())
         {
@@ -142,7 +142,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void Job15_ChallengeRunsWithItsTwistPaysOnlyTheFirstTimeAndIsMarked()
+    public void ChallengeRunsWithItsTwistPaysOnlyTheFirstTimeAndIsMarked()
     {
         using (GameSession game = Menu())
         {
@@ -241,7 +241,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void Job16_TheThirdDailyChallengeDoneGivesBoostersAndLocksTheRow()
+    public void TheThirdDailyChallengeDoneGivesBoostersAndLocksTheRow()
     {
         using (GameSession game = Menu())
         {
@@ -274,7 +274,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void Job17_DailyRewardOnFirstStartNotAgainTheSameDayThenTheNextStep()
+    public void DailyRewardOnFirstStartNotAgainTheSameDayThenTheNextStep()
     {
         using (GameSession game = new GameSession())
         {
