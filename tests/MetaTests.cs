@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Act = CharacterChallengeAction;
 
-/// <summary>Jobs 9 and 12-17 (boosters shop, characters, challenges, daily rewards) and their rules.</summary>
+/// <summary>The boosters shop, characters, challenges and daily rewards, and their rules.</summary>
 public class MetaTests
 {
     const string NotEnoughStars = "[toast] 星星数量不足";

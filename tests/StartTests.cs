@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 1 (start to the main menu) and the state stack's input dispatch.</summary>
+/// <summary>The start to the main menu and the state stack's input dispatch.</summary>
 public class StartTests
 {
     [Fact]

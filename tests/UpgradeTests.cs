@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 10, 11 and 20: scenery upgrades bought with stars, and the night mode switch.</summary>
+/// <summary>Scenery upgrades bought with stars, and the night mode switch.</summary>
 public class UpgradeTests
 {
     const string NotEnoughStars = "[toast] 星星数量不足";
