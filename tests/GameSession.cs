@@ -39,9 +39,9 @@ public sealed class GameSession : IDisposable
     public string Run(params string[] commands)
     {
         StringBuilder output = new StringBuilder();
-        foreach (string c in commands)
+        foreach (string command in commands)
         {
-            output.Append(Host.Execute(c));
+            output.Append(Host.Execute(command));
         }
         return output.ToString();
     }
