@@ -15,10 +15,6 @@ public class QuitState : DNGameState
 
 	private bool hidding;
 
-	public QuitState()
-	{
-	}
-
 	public override void Init()
 	{
 		this.buttonYes.SetHandler(new Action(this.OnYesTouch));

@@ -80,10 +80,6 @@ public class SelectChallengeState : DNSwipableGameState
 
 	private bool edgeTween;
 
-	public SelectChallengeState()
-	{
-	}
-
 	public static SelectChallengeState GetInstance()
 	{
 		return SelectChallengeState.instance;

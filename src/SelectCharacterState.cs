@@ -68,10 +68,6 @@ public class SelectCharacterState : DNSwipableGameState
 
 	private bool priceBlinking;
 
-	public SelectCharacterState()
-	{
-	}
-
 	public static SelectCharacterState GetInstance()
 	{
 		return SelectCharacterState.instance;
