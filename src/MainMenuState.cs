@@ -362,12 +362,12 @@ public class MainMenuState : DNGameState {
         // on; a price of -1 hides both the cooldown and the price.
         if (GameData.GetInstance().GetNextUpgradeTime() > DateTime.Now && DNConstants.AB_UPGRADES_COOLDOWN) {
             priceGameObject.SetActive(false);
-            nextUpgradeCooldown.gameObject.SetActive((GameData.GetInstance().GetNextUpgradePrice() == -1 ? false : true));
+            nextUpgradeCooldown.gameObject.SetActive(GameData.GetInstance().GetNextUpgradePrice() != -1);
             nextUpgradeTimeReached = false;
         }
         else {
             nextUpgradeTimeReached = true;
-            priceGameObject.SetActive((GameData.GetInstance().GetNextUpgradePrice() == -1 ? false : true));
+            priceGameObject.SetActive(GameData.GetInstance().GetNextUpgradePrice() != -1);
 
             if (GameData.GetInstance().EnoughCoinsForUpgrade()) {
                 HighlightUpgradeButton();
@@ -377,7 +377,7 @@ public class MainMenuState : DNGameState {
 
     void OnNextUpgradeTimeReached() {
         nextUpgradeTimeReached = true;
-        priceGameObject.SetActive((GameData.GetInstance().GetNextUpgradePrice() == -1 ? false : true));
+        priceGameObject.SetActive(GameData.GetInstance().GetNextUpgradePrice() != -1);
         nextUpgradeCooldown.gameObject.SetActive(false);
 
         if (GameData.GetInstance().EnoughCoinsForUpgrade()) {
