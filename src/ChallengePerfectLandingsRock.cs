@@ -14,7 +14,7 @@ public class ChallengePerfectLandingsRock : ChallengeBase
 	{
 		this.goal = goal;
 		this.height = height;
-		descriptionText = string.Concat(new string[] { DNStringManager.GetInstance().GetString("CHALLENGE_REACH_GOAL").Replace("%", PlayState.HeightToScore(height).ToString()), "\n", DNStringManager.GetInstance().GetString("CHALLENGE_PERFECT_LANDINGS").Replace("%", goal.ToString()), "\n", DNStringManager.GetInstance().GetString("CHALLENGE_CONDITION_ROCK") });
+		descriptionText = string.Concat(DNStringManager.GetInstance().GetString("CHALLENGE_REACH_GOAL").Replace("%", PlayState.HeightToScore(height).ToString()), "\n", DNStringManager.GetInstance().GetString("CHALLENGE_PERFECT_LANDINGS").Replace("%", goal.ToString()), "\n", DNStringManager.GetInstance().GetString("CHALLENGE_CONDITION_ROCK"));
 	}
 
 	public override ChallengeResult ReportAction(ChallengeAction action, int data)

@@ -14,7 +14,7 @@ public class ChallengeReachGoalRockRebound : ChallengeBase
 		goalHeight = goal;
 		rockValue = rock_value;
 		// Three lines: goal, rock condition, rebound condition.
-		descriptionText = string.Concat(new string[] { DNStringManager.GetInstance().GetString("CHALLENGE_REACH_GOAL").Replace("%", PlayState.HeightToScore(goal).ToString()), "\n", DNStringManager.GetInstance().GetString("CHALLENGE_CONDITION_ROCK"), "\n", DNStringManager.GetInstance().GetString("CHALLENGE_CONDITION_REBOUND") });
+		descriptionText = string.Concat(DNStringManager.GetInstance().GetString("CHALLENGE_REACH_GOAL").Replace("%", PlayState.HeightToScore(goal).ToString()), "\n", DNStringManager.GetInstance().GetString("CHALLENGE_CONDITION_ROCK"), "\n", DNStringManager.GetInstance().GetString("CHALLENGE_CONDITION_REBOUND"));
 	}
 
 	public override ChallengeResult ReportAction(ChallengeAction action, int data)

@@ -113,12 +113,7 @@ public class SelectChallengeState : DNSwipableGameState
 		// leaves room for the daily block.
 		float buttonY = this.topBorderY - 80f + this.daylyChallengesOffsetY;
 		int challengesCount = new Challenges().all.Length;
-		this.challengesCounter.text = string.Concat(new object[]
-		{
-			GameData.GetInstance().GetChallengesCompleted(),
-			"/",
-			challengesCount
-		});
+		this.challengesCounter.text = GameData.GetInstance().GetChallengesCompleted() + "/" + challengesCount;
 		int index = 0;
 		// The outer bound allows one extra row for a partial last row; setting i to 1000 ends both
 		// loops once every challenge has a button.

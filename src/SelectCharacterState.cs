@@ -101,12 +101,7 @@ public class SelectCharacterState : DNSwipableGameState
 		int paidCount = Shapes.GetInstantce().specialShapesPaid.Count;
 		// Counts exclude one free character, which is taken away from both the unlocked total and
 		// the overall total.
-		this.challengesCounter.text = string.Concat(new object[]
-		{
-			GameData.GetInstance().GetCharactersUnlocked() - 1 + GameData.GetInstance().GetPaidCharactersUnlocked(),
-			"/",
-			freeCount - 1 + paidCount
-		});
+		this.challengesCounter.text = (GameData.GetInstance().GetCharactersUnlocked() - 1 + GameData.GetInstance().GetPaidCharactersUnlocked()) + "/" + (freeCount - 1 + paidCount);
 		int freeIndex = 0;
 		for (int i = 0; i < freeCount / this.colsCount + 1; i++)
 		{
