@@ -1562,8 +1562,7 @@ public class PlayState : DNGameState
         {
             Vector2 pos = shape.transform.localPosition + new Vector3(0, 200);
 
-            var x = pos.x;
-            x = Mathf.Clamp(pos.x, -350, 350);
+            var x = Mathf.Clamp(pos.x, -350, 350);
 
             shape.HighlightToYellow();
             AddGameObject(new DNTimer(() =>
@@ -1576,8 +1575,7 @@ public class PlayState : DNGameState
         else
         {
             Vector2 pos = shape.transform.localPosition + new Vector3(0, 200);
-            var x = pos.x;
-            x = Mathf.Clamp(pos.x, -350, 350);
+            var x = Mathf.Clamp(pos.x, -350, 350);
 
             AddGameObject(new DNTimer(() =>
             {
@@ -1607,8 +1605,7 @@ public class PlayState : DNGameState
         }
 
         Vector2 pos = CalcTopPoint();
-        var x = pos.x;
-        x = Mathf.Clamp(pos.x, -350, 350);
+        var x = Mathf.Clamp(pos.x, -350, 350);
 
         AddGameObject(new DNTimer(() =>
         {
