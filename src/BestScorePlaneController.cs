@@ -27,7 +27,7 @@ public class BestScorePlaneController : MonoBehaviour
 	private void Update()
 	{
 		// Offsets the text by the camera height so it stays in view while the banner moves.
-		text.transform.localPosition = new Vector3(text.transform.localPosition.x, (0f - gameCamera.transform.localPosition.y) + 5f, text.transform.localPosition.z);
+		text.transform.localPosition = new Vector3(text.transform.localPosition.x, -gameCamera.transform.localPosition.y + 5f, text.transform.localPosition.z);
 		base.transform.Translate(Time.deltaTime * 800f, 0f, 0f);
 		if (base.transform.localPosition.x > 1000f)
 		{

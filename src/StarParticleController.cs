@@ -23,10 +23,10 @@ public class StarParticleController : MonoBehaviour {
             transform.localScale = Vector3.one * Random.Range(0.1f, 0.13f) * sizeScale;
             transform.DOScale(Random.Range(0.2f, 0.4f) * sizeScale, time);
 
-            transform.DORotate(new Vector3(0, 0, Random.Range(-200f, 200f)), time).SetEase(DG.Tweening.Ease.Linear);
+            transform.DORotate(new Vector3(0, 0, Random.Range(-200f, 200f)), time).SetEase(Ease.Linear);
             // The fade starts 0.35 s before the other tweens end, so with time 0.6 it begins at
             // 0.25 s and finishes with them.
-            sprite.DOFade(0, 0.35f).SetEase(DG.Tweening.Ease.Linear).SetDelay(time - 0.35f);
+            sprite.DOFade(0, 0.35f).SetEase(Ease.Linear).SetDelay(time - 0.35f);
 
             transform.DOLocalMoveX(transform.localPosition.x + Random.Range(-30f, 30f),time);
             transform.DOLocalMoveY(transform.localPosition.y + Random.Range(50f, 250f), time).OnComplete(ManualDespawn);
