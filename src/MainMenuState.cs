@@ -65,12 +65,12 @@ public class MainMenuState : DNGameState {
         InitUpgradeButton();
 
 
-        buttonUpgrade.SetHandler(new System.Action(OnUpgradeTouch));
-        buttonOptions.SetHandler(new System.Action(OnOptionsTouch));
-        buttonChallenges.SetHandler(new System.Action(OnChallengesTouch));
-        buttonBoosters.SetHandler(new System.Action(OnBoostersTouch));
-        buttonNightModeChanger.SetHandler(new System.Action(OnChangeNightMode));
-        buttonCharacters.SetHandler(new System.Action(OnCharactersTouch));
+        buttonUpgrade.SetHandler(OnUpgradeTouch);
+        buttonOptions.SetHandler(OnOptionsTouch);
+        buttonChallenges.SetHandler(OnChallengesTouch);
+        buttonBoosters.SetHandler(OnBoostersTouch);
+        buttonNightModeChanger.SetHandler(OnChangeNightMode);
+        buttonCharacters.SetHandler(OnCharactersTouch);
         
 
         bestScoreLabel.text = GameData.GetInstance().GetBestScore().ToString();

@@ -12,8 +12,8 @@ public class PauseState : DNGameState {
     bool hidding = false;
 
     public override void Init() {
-        exitButton.SetHandler(new System.Action(OnExitTouch));
-        continueButton.SetHandler(new System.Action(OnContinueTouch));
+        exitButton.SetHandler(OnExitTouch);
+        continueButton.SetHandler(OnContinueTouch);
     }
 
     void OnContinueTouch() {

@@ -17,9 +17,9 @@ public class QuitState : DNGameState
 
 	public override void Init()
 	{
-		this.buttonYes.SetHandler(new Action(this.OnYesTouch));
-		this.buttonNo.SetHandler(new Action(this.OnNoTouch));
-		this.buttonClose.SetHandler(new Action(this.OnNoTouch));
+		this.buttonYes.SetHandler(this.OnYesTouch);
+		this.buttonNo.SetHandler(this.OnNoTouch);
+		this.buttonClose.SetHandler(this.OnNoTouch);
 	}
 
 	private void OnYesTouch()
