@@ -28,10 +28,10 @@ public class BestScorePlaneController : MonoBehaviour
 	{
 		// Offsets the text by the camera height so it stays in view while the banner moves.
 		text.transform.localPosition = new Vector3(text.transform.localPosition.x, -gameCamera.transform.localPosition.y + 5f, text.transform.localPosition.z);
-		base.transform.Translate(Time.deltaTime * 800f, 0f, 0f);
-		if (base.transform.localPosition.x > 1000f)
+		transform.Translate(Time.deltaTime * 800f, 0f, 0f);
+		if (transform.localPosition.x > 1000f)
 		{
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 }

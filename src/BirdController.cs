@@ -46,7 +46,7 @@ public class BirdController : MonoBehaviour
 		{
 			if (!waiting)
 			{
-				base.transform.Translate(velocity * Time.deltaTime);
+				transform.Translate(velocity * Time.deltaTime);
 			}
 			if (waiting && gameCamera.transform.localPosition.y > activationHeight)
 			{

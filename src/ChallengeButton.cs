@@ -170,7 +170,7 @@ public class ChallengeButton : DNButtonBase
 		// the box is centred on the button position.
 		float rectX = icon.bounds.size.x * hitZoneScaleX * 0.5f;
 		float rectY = icon.bounds.size.y * hitZoneScaleY * 0.5f;
-		return pos.x > base.transform.position.x - rectX && pos.x < base.transform.position.x + rectX && pos.y > base.transform.position.y - rectY && pos.y < base.transform.position.y + rectY;
+		return pos.x > transform.position.x - rectX && pos.x < transform.position.x + rectX && pos.y > transform.position.y - rectY && pos.y < transform.position.y + rectY;
 	}
 
 	public override void RunShowWithAlphaAnim(float delay = 0f)

@@ -91,13 +91,13 @@ public class SelectChallengeState : DNSwipableGameState
 		this.daylyChallengesOffsetY = -330f;
 		this.dailyChallengesGO.gameObject.SetActive(true);
 		this.coinsText.text = GameData.GetInstance().GetCoins().ToString();
-		this.buttonBack.SetHandler(new Action(this.OnBackTouch));
-		this.whiteBottom.transform.SetParent(base.transform);
+		this.buttonBack.SetHandler(this.OnBackTouch);
+		this.whiteBottom.transform.SetParent(this.transform);
 		this.whiteBottom.transform.localScale = new Vector3(20f, 6f, 1f);
 		// Both white bars are reparented to this state and placed at the screen edges; 666.5 plus
 		// H_DIFF is the half-height used for the top and bottom edges.
 		this.whiteBottom.transform.localPosition = new Vector3(0f, -666.5f - DNConstants.H_DIFF + this.whiteBottom.bounds.size.y / 2f, -0.3f);
-		this.whiteTop.transform.SetParent(base.transform);
+		this.whiteTop.transform.SetParent(this.transform);
 		this.whiteTop.transform.localScale = new Vector3(20f, 5f, 1f);
 		this.whiteTop.transform.localPosition = new Vector3(0f, 666.5f + DNConstants.H_DIFF - this.whiteTop.bounds.size.y / 2f, -0.3f);
 		if (GameData.GetInstance().IsNightMode())

@@ -76,17 +76,17 @@ public class SelectCharacterState : DNSwipableGameState
 	public override void Init()
 	{
 		SelectCharacterState.instance = this;
-		foreach (Transform child in base.transform.GetComponentsInChildren<Transform>())
+		foreach (Transform child in this.transform.GetComponentsInChildren<Transform>())
 		{
 			Debug.Log("角色=" + child.name);
 		}
 		this.coins.text = GameData.GetInstance().GetCoins().ToString();
-		this.buttonBack.SetHandler(new Action(this.OnBackTouch));
+		this.buttonBack.SetHandler(this.OnBackTouch);
 		this.buttonStarsShop.gameObject.SetActive(false);
-		this.whiteBottom.transform.SetParent(base.transform);
+		this.whiteBottom.transform.SetParent(this.transform);
 		this.whiteBottom.transform.localScale = new Vector3(20f, 6f, 1f);
 		this.whiteBottom.transform.localPosition = new Vector3(0f, -666.5f - DNConstants.H_DIFF + this.whiteBottom.bounds.size.y / 2f, -0.3f);
-		this.whiteTop.transform.SetParent(base.transform);
+		this.whiteTop.transform.SetParent(this.transform);
 		this.whiteTop.transform.localScale = new Vector3(20f, 6f, 1f);
 		this.whiteTop.transform.localPosition = new Vector3(0f, 666.5f + DNConstants.H_DIFF - this.whiteTop.bounds.size.y / 2f, -0.3f);
 		if (GameData.GetInstance().IsNightMode())
