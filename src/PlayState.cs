@@ -161,7 +161,7 @@ public class PlayState : DNGameState
     private bool rock;
     private float rockValue;
 
-    private bool noTimeToAimToAim;
+    private bool noTimeToAimMode;
     private float aimTime;
 
     private List<GameObject> allObjects = new List<GameObject>();
@@ -455,7 +455,7 @@ public class PlayState : DNGameState
             }
         }
 
-        if (noTimeToAimToAim)
+        if (noTimeToAimMode)
         {
             aimTime += dt;
             // In no-time-to-aim mode the shape is dropped automatically 0.85 s after being handed
@@ -839,7 +839,7 @@ public class PlayState : DNGameState
         go.GetComponent<ShapeController>().SetCamera(gameCamera);
         go.GetComponent<ShapeController>().SetColorScheme(colorScheme);
 
-        if (noTimeToAimToAim)
+        if (noTimeToAimMode)
         {
             go.GetComponent<ShapeController>().NoTimeToAimBlinking();
         }
@@ -2167,7 +2167,7 @@ public class PlayState : DNGameState
 
     public void NoTimeToAim()
     {
-        noTimeToAimToAim = true;
+        noTimeToAimMode = true;
     }
 
     private void ShowChallengeCompletedEffect()
